@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it holds no behaviour.
+/// </summary>
+public class Stage2Ctrl : MonoBehaviour {
+}
