@@ -1,0 +1,24 @@
+// Engine stand-in: UnityEngine.CustomYieldInstruction (a coroutine waits while keepWaiting; WWW is one).
+using System.Collections;
+
+namespace UnityEngine
+{
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+
+        public object Current
+        {
+            get { return null; }
+        }
+
+        public bool MoveNext()
+        {
+            return keepWaiting;
+        }
+
+        public void Reset()
+        {
+        }
+    }
+}

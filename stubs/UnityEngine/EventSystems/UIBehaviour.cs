@@ -1,0 +1,7 @@
+// Engine stand-in: UnityEngine.EventSystems.UIBehaviour (base of the UI components).
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Engine stand-in: UnityEngine.Font (a named font asset; nothing is drawn).
+namespace UnityEngine
+{
+    public class Font : Object
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Engine stand-in: UnityEngine.MeshRenderer (a Renderer; nothing is drawn).
+namespace UnityEngine
+{
+    public class MeshRenderer : Renderer
+    {
+    }
+}

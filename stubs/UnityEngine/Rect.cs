@@ -1,0 +1,67 @@
+// Engine stand-in: UnityEngine.Rect (2D rectangle maths).
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Rect
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float x, float y, float width, float height)
+        {
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
+        }
+
+        public Vector2 center
+        {
+            get { return new Vector2(x + width / 2f, y + height / 2f); }
+            set { x = value.x - width / 2f; y = value.y - height / 2f; }
+        }
+
+        public float xMin
+        {
+            get { return Math.Min(x, x + width); }
+            set { float old = xMax; x = value; width = old - x; }
+        }
+
+        public float xMax
+        {
+            get { return Math.Max(x, x + width); }
+            set { width = value - x; }
+        }
+
+        public float yMin
+        {
+            get { return Math.Min(y, y + height); }
+            set { float old = yMax; y = value; height = old - y; }
+        }
+
+        public float yMax
+        {
+            get { return Math.Max(y, y + height); }
+            set { height = value - y; }
+        }
+
+        public bool Contains(Vector2 point)
+        {
+            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+        }
+
+        public bool Contains(Vector3 point)
+        {
+            return Contains(new Vector2(point.x, point.y));
+        }
+
+        public override string ToString()
+        {
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+// Engine stand-in: UnityEngine.RuntimeAnimatorController (a named animator controller asset).
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object
+    {
+    }
+}

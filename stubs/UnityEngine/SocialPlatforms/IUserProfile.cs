@@ -1,0 +1,9 @@
+// Engine stand-in: UnityEngine.SocialPlatforms.IUserProfile.
+namespace UnityEngine.SocialPlatforms
+{
+    public interface IUserProfile
+    {
+        string userName { get; }
+        string id { get; }
+    }
+}

@@ -1,0 +1,21 @@
+// Engine stand-in: UnityEngine.SpriteRenderer (sprite and colour state; nothing is drawn).
+namespace UnityEngine
+{
+    public sealed class SpriteRenderer : Renderer
+    {
+        [SerializeField] private Sprite m_Sprite;
+        [SerializeField] private Color m_Color = Color.white;
+
+        public Sprite sprite
+        {
+            get { return m_Sprite; }
+            set { m_Sprite = value; }
+        }
+
+        public Color color
+        {
+            get { return m_Color; }
+            set { m_Color = value; }
+        }
+    }
+}

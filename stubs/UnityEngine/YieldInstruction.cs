@@ -1,0 +1,7 @@
+// Engine stand-in: UnityEngine.YieldInstruction (base of what a coroutine can wait for).
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one per process: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    public class SettingsTests
+    {
+        // A fresh data folder and an empty engine, as at a first start.
+        internal static string FreshDataFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", dir);
+            EngineHost.Reset();
+            return dir;
+        }
+
+        [Fact]
+        public void SquaishSettingsAreBackAfterSaveAndFreshLoad()
+        {
+            FreshDataFolder();
+            SquaishPersistence first = new GameObject("Persistence").AddComponent<SquaishPersistence>();
+            first.ClearedStages = 3;
+            first.MuteBGM(true);
+            first.MuteSFX(true);
+            first.MuteBGM(false);
+            first.SetSelectCatId(2);
+            PlayerPrefs.Save();
+
+            EngineHost.Reset();
+            SquaishPersistence second = new GameObject("Persistence").AddComponent<SquaishPersistence>();
+
+            Assert.Equal(3, second.ClearedStages);
+            Assert.Equal(2, second.AudioMute);
+            Assert.Equal(2, second.GetSelectCatId());
+        }
+    }
+}
