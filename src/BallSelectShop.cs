@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using Soomla.Store;
-using DG.Tweening;
 
 /// <summary>
 /// Shop for unlocking and upgrading balls from the main menu. It sets the Soomla store callbacks

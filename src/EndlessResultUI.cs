@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using CodeStage.AntiCheat.ObscuredTypes;
 using System.Linq;
 using System;
 using System.IO;
-using ExTables;
 using cn.sharesdk.unity3d;
-using GameLogUpload;
 
 public enum PrizeType
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ObjectManager;
 
 /// <summary>
 /// Thin wrappers that forward analytics events to PeldaraSDKHelper.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using SimpleJSON;
 using UnityEngine.UI;
 using System.IO;
 using System.Collections.Generic;

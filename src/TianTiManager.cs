@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using CatJson;
 
 /// <summary>
 /// Ladder mode. It seeds 30 random waves at start, grows enemy HP and bullet speed with the

@@ -1,0 +1,12 @@
+// Plugin stand-in: Soomla.Store.IStoreAssets (the catalogue a game hands to SoomlaStore.Initialize).
+namespace Soomla.Store
+{
+    public interface IStoreAssets
+    {
+        int GetVersion();
+        VirtualCurrency[] GetCurrencies();
+        VirtualGood[] GetGoods();
+        VirtualCurrencyPack[] GetCurrencyPacks();
+        VirtualCategory[] GetCategories();
+    }
+}
