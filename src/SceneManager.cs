@@ -74,7 +74,7 @@ public class SceneManager : MonoBehaviour
             //clear reference which disobey "single responsibility"
             Resources.UnloadUnusedAssets();
 
-            float timeFade = GetComponent<Fading>().BeginFade(1);
+            float timeFade = GetComponent<PanelFading>().BeginFade(1);
             StartCoroutine(LoadScene(timeFade, sceneName));
 
             // Blocks further scene changes until LoadScene clears the flag after the fade wait.
