@@ -773,7 +773,7 @@ public class BallCtrl : MonoBehaviour
 	}
 	
 	public virtual void SkillOver() {
-		if(!Game.instance.playerData.tutorialDone[(int)TutorialManager.TUTORIAL_TYPE.SKILL_TIME_OVER])
+		if(!Game.instance.playerData.tutorialDone[(int)TutorialManager.TUTTYPE.SKILL_TIME_OVER])
 		{
 			StartCoroutine(SkillOverTutorialCorutine());
 		}
@@ -781,7 +781,7 @@ public class BallCtrl : MonoBehaviour
 	
 	IEnumerator SkillOverTutorialCorutine() {
 		yield return new WaitForSeconds(0.2f);
-		TutorialManager.Instance.ShowTutorialWithoutTarget((int)TutorialManager.TUTORIAL_TYPE.SKILL_TIME_OVER, false);
+		TutorialManager.Instance.ShowTutorialWithoutTarget((int)TutorialManager.TUTTYPE.SKILL_TIME_OVER, false);
 	}
 	#endregion
 	

@@ -10,6 +10,12 @@ public class BallData
     public int exp;
     public int skillExp;
 
+    // A ball's stars are its exp.
+    public int star
+    {
+        get { return exp; }
+    }
+
     public BallData(int exp, int skillExp)
     {
         this.exp = exp;

@@ -285,7 +285,7 @@ public class EndlessPopUpMenu : MonoBehaviour
 		// Waits use real seconds because OnBuyRubySucc sets Time.timeScale to 0, and scaled waits
 		// would never finish while the game is paused.
 		yield return base.StartCoroutine(CoroutineUtil.WaitForRealSeconds(0.3f));
-		ResultBanner.Instance.Show((!isTimeOut) ? ResultBanner.ShowType.GameOver : ResultBanner.ShowType.TimeOut);
+		ResultBanner.Instance.Show((!isTimeOut) ? ResultBanner.ShowType.Lose : ResultBanner.ShowType.TimeOut);
 		if (isTimeOut)
 		{
 			StageManager.Instance.SaveWaveLog(WaveLogData.ResultCode.TimeOut);

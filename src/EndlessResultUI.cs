@@ -8,13 +8,13 @@ using System;
 using System.IO;
 using cn.sharesdk.unity3d;
 
-public enum PrizeType
-{
-	coin,
-	fragment,
-	vacant
-}
 public class EndlessResultUI : MonoBehaviour {
+	public enum PrizeType
+	{
+		coin,
+		fragment,
+		vacant
+	}
 
 	private Transform tr;
 

@@ -48,7 +48,7 @@ public class EnemyAILittleUFO : EnemyAIBase {
     /// </summary>
     protected override void GenerateAiCommand() {
         //튜토리얼 체크
-        if(!Game.instance.playerData.tutorialDone[TutorialManager.TUTO_TYPE.SKILL_SLOT_UPGRADE_TUTORIAL] || !Game.instance.playerData.tutorialDone[TutorialManager.TUTO_TYPE.COST_UPGRADE_TUTORIAL]) {
+        if(!Game.instance.playerData.tutorialDone[(int)TutorialManager.TUTTYPE.SKILL_SLOT_UPGRADE_TUTORIAL] || !Game.instance.playerData.tutorialDone[(int)TutorialManager.TUTTYPE.COST_UPGRADE_TUTORIAL]) {
             if (StageManager.Instance.waveCnt == 4) {
                 return;
             }

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using CoCoCatGame;
 
 public class FieldUIManager : MonoBehaviour {
 
@@ -146,7 +147,7 @@ public class FieldUIManager : MonoBehaviour {
 	}
 
 	// 伤害飘动字符
-	public void AddDamageLabel (Vector3 worldPos, float pNumber, DamageType pType) {
+	public void AddDamageLabel (Vector3 worldPos, float pNumber, DamageType pType = DamageType.normal) {
 		// 数值为负的，不添加飘动字符
 		if (pNumber < 0)
 			return;

@@ -717,6 +717,25 @@ public class Game : MonoBehaviour {
 		return 1;
 	}
 
+    // The balls the player has found: those whose unlock wave the highest unlocked wave has passed.
+    public List<int> getFoundBallIDList()
+    {
+        List<int> found = new List<int>();
+        for (int bi = 0; bi < Config.BALL_UNLOCK_CON.Length; bi++)
+        {
+            if (GetHighestUnlocked() > Config.BALL_UNLOCK_CON[bi])
+            {
+                found.Add(bi);
+            }
+        }
+        return found;
+    }
+
+    public BallData getCurrentBall()
+    {
+        return playerData.ball[playerData.firstBallId];
+    }
+
     public int GetBallStarSum()
     {
         int sum = 0;

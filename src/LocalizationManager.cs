@@ -110,7 +110,7 @@ public class LocalizationManager : MonoBehaviour {
 	/// placeholders stay as they are. For example, "Wave %s by %s" with {"5"} gives "Wave 5 by %s".
 	/// A missing key throws KeyNotFoundException.
 	/// </summary>
-	public static string GetReplacableString( string key, string[] s) {
+	public static string GetReplacableString( string key, params string[] s) {
 		string replacable = dictionary [key];
 		for (int i = 0; i < s.Length; i++) {
 			int pos = replacable.IndexOf ("%s");

@@ -332,7 +332,7 @@ public class PanelLeaderboard : MonoBehaviour
     
     public void ShowPanel() 
     {
-        new EventLogData().SaveEventData(EventLogData.EventType.ShowLeaderboard);
+        new EventLogData().SaveEventData(EventLogData.EventType.ShowLeaderboard, string.Empty);
 
         ActivePanel();
         panelAnimator.SetTrigger ("Trigger_show_leaderboard");

@@ -328,7 +328,7 @@ public class TianTiManager : StageManager
                             catTypeName[Game.instance.playerData.catId], delegate(RemoteRequest.ResultCode result, RemoteRequestCubecat.SubmitScoreResponse response) {
                                 // The stored score is updated only after the server confirms, so a
                                 // failed request is retried on the next wave clear.
-                                if (result == RemoteRequest.ResultCode.SUCCESS && response.isSuccess == 1)
+                                if (result == RemoteRequest.ResultCode.Success && response.isSuccess == 1)
                                 {
                                     Debug.Log("Tianti has SubmittedScore:" + submittedScore + "      waveCnt====" + waveCnt + "    userInfo.gameRoleID:" + userInfo.gameRoleID);
                                     PlayerPrefs.SetInt(Config.Instance.GetTiantiBoxVersion(false) + "Tianti_SubmittedScore_" + catTypeName[Game.instance.playerData.catId] + "_" + userInfo.gameRoleID, waveCnt);
