@@ -39,6 +39,10 @@ namespace UnityEngine
             {
                 Runtime.AddRoot(this);
             }
+            else
+            {
+                Runtime.Created(this);
+            }
         }
 
         public string tag { get; set; } = "Untagged";

@@ -34,9 +34,20 @@ namespace UnityEngine
         internal static bool quitDone;
         internal static Exception lastException;
 
+        // While a scene builder runs, its objects wait, as assets, until the whole scene stands; then they wake.
+        private static List<GameObject> sceneObjects;
+
         internal static bool BuildingAsset
         {
-            get { return buildingAsset > 0; }
+            get { return buildingAsset > 0 || sceneObjects != null; }
+        }
+
+        internal static void Created(GameObject go)
+        {
+            if (sceneObjects != null && buildingAsset == 0)
+            {
+                sceneObjects.Add(go);
+            }
         }
 
         internal static void Report(Exception e, string where)
@@ -453,7 +464,24 @@ namespace UnityEngine
             int index = sceneOrder.IndexOf(name);
             Application.loadedLevelName = name;
             Application.loadedLevel = index;
-            scenes[name]();
+            sceneObjects = new List<GameObject>();
+            List<GameObject> built = sceneObjects;
+            try
+            {
+                scenes[name]();
+            }
+            finally
+            {
+                sceneObjects = null;
+            }
+            foreach (GameObject go in built)
+            {
+                Transform parent = go.transform.parent;
+                if (!go.destroyed && go.isAsset && (parent == null || !parent.gameObject.isAsset))
+                {
+                    Register(go);
+                }
+            }
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (!mb.destroyed && mb.gameObject.activeInHierarchy)
