@@ -246,7 +246,7 @@ public class DialogIndicator : MonoBehaviour
         // Pausing before showing means the dialog's Animator must run on unscaled time, or
         // TriggerShow and TriggerHide would never progress.
         Time.timeScale = 0;
-        Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0);
+        PanelFading.Instance.SetAlpha(0);
 
         animator.SetTrigger("TriggerShow");
         dialogCallBack = showResultFinished;
@@ -262,7 +262,7 @@ public class DialogIndicator : MonoBehaviour
         SetMode((int)DialogMode.YesNo);
 
         Time.timeScale = 0;
-        Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0);
+        PanelFading.Instance.SetAlpha(0);
 
         animator.SetTrigger("TriggerShow");
         scrollRect.verticalNormalizedPosition= 1;
@@ -281,7 +281,7 @@ public class DialogIndicator : MonoBehaviour
 		SetMode((int)DialogMode.Reward);
 
 		SetDialogTitle(LocalizationManager.dictionary["info_title"]);
-		Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0);
+		PanelFading.Instance.SetAlpha(0);
 		// If the reward animation is still in its move state from an earlier reward, it is ended
 		// first so Trigger_Start in the coroutine can replay it.
 		if (rewardAnimator.GetCurrentAnimatorStateInfo (0).IsName ("rewardMove")) {
@@ -437,7 +437,7 @@ public class DialogIndicator : MonoBehaviour
 		Time.timeScale = 0;
 
 		SetMode((int)DialogMode.GotShopAndAd);
-		Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0);
+		PanelFading.Instance.SetAlpha(0);
 		SetDialogTitle(LocalizationManager.dictionary["error_title"]);
 		dialogText4.FindChild ("ShopDesc").GetComponent<Text> ().text = LocalizationManager.dictionary ["common_dialog_gotoshop"];
 		dialogText4.FindChild ("AdDesc").GetComponent<Text> ().text = LocalizationManager.dictionary ["common_dialog_view_ad"];
@@ -577,7 +577,7 @@ public class DialogIndicator : MonoBehaviour
 
         Time.timeScale = 0;
         SetMode((int)DialogMode.NormalResultWithArrow);
-        Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0);
+        PanelFading.Instance.SetAlpha(0);
 		SetDialogTitle (LocalizationManager.dictionary ["error_title"]);
 		dialogText5.FindChild ("ShopDesc").GetComponent<Text> ().text = LocalizationManager.dictionary ["common_dialog_gotoshop"];
 		dialogText5.FindChild ("Line1").GetComponent<Text> ().text = msgLine1;
@@ -612,7 +612,7 @@ public class DialogIndicator : MonoBehaviour
 		Time.timeScale = 0;            
 		SetMode((int)DialogMode.NormalResult);
 
-		Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0);
+		PanelFading.Instance.SetAlpha(0);
 		SetDialogTitle (title);
 		this.line1.text = line1;
 		this.line2.text = line2;

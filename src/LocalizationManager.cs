@@ -69,11 +69,11 @@ public class LocalizationManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Falls back to the default language when the player setting is null or empty.
-	/// Game.instance.playerData must exist before this is called.
+	/// Falls back to the default language when there is no player data yet (before sign-in) or
+	/// its setting is null or empty.
 	/// </summary>
 	public static string GetCurrentLanguage() {
-		if (string.IsNullOrEmpty (Game.instance.playerData.settingLanguage))
+		if (Game.instance == null || Game.instance.playerData == null || string.IsNullOrEmpty (Game.instance.playerData.settingLanguage))
 			return GetDefaultLanguage();
 		return Game.instance.playerData.settingLanguage;
 	}

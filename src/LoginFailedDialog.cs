@@ -43,7 +43,7 @@ public class LoginFailedDialog : MonoBehaviour {
         ActivePanel();
         // The game is frozen while the dialog is shown; HideDialog restores timeScale 1.
         Time.timeScale = 0f;
-        Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0f);
+        PanelFading.Instance.SetAlpha(0f);
         animator.SetTrigger("TriggerShow");
     }
 

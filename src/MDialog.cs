@@ -309,7 +309,7 @@ public class MDialog : MonoBehaviour
         // The game is paused for as long as the dialog is open. DialogCloseCallBack sets the time
         // scale back to 1.
         Time.timeScale = 0;
-        Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0);
+        PanelFading.Instance.SetAlpha(0);
         animator.SetTrigger("TriggerShow");
         dialogCallBack = showResultFinished;
         scrollRect.verticalNormalizedPosition = 1;
@@ -320,7 +320,7 @@ public class MDialog : MonoBehaviour
         ActivePanel();
         SetMode(3);
         Time.timeScale = 0;
-        Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0);
+        PanelFading.Instance.SetAlpha(0);
         animator.SetTrigger("TriggerShow");
         scrollRect.verticalNormalizedPosition = 1;
         dialogYesCallBack = onYes;
@@ -335,7 +335,7 @@ public class MDialog : MonoBehaviour
         ActivePanel();
         SetMode(4);
         SetDialogTitle("消息");
-        Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0);
+        PanelFading.Instance.SetAlpha(0);
 
         // If an earlier reward animation is still in its move state, it is sent to its end state
         // so the new reward can start its animation again.
@@ -366,7 +366,7 @@ public class MDialog : MonoBehaviour
         ActivePanel();
         SetMode(7);
         SetDialogTitle("奖品");
-        Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0);
+        PanelFading.Instance.SetAlpha(0);
 
        
         animator.SetTrigger("TriggerShow");
@@ -546,7 +546,7 @@ public class MDialog : MonoBehaviour
         ActivePanel();
         Time.timeScale = 0;
         SetMode(5);
-        Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0);
+        PanelFading.Instance.SetAlpha(0);
         SetDialogTitle(LocalizationManager.dictionary["error_title"]);
         dialogText4.FindChild("ShopDesc").GetComponent<Text>().text = LocalizationManager.dictionary["common_dialog_gotoshop"];
         dialogText4.FindChild("AdDesc").GetComponent<Text>().text = LocalizationManager.dictionary["common_dialog_view_ad"];
@@ -649,7 +649,7 @@ public class MDialog : MonoBehaviour
         ActivePanel();
         Time.timeScale = 0;
         SetMode(6);
-        Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0);
+        PanelFading.Instance.SetAlpha(0);
         SetDialogTitle(LocalizationManager.dictionary["error_title"]);
         dialogText5.FindChild("ShopDesc").GetComponent<Text>().text = LocalizationManager.dictionary["common_dialog_gotoshop"];
         dialogText5.FindChild("Line1").GetComponent<Text>().text = msgLine1;
@@ -675,7 +675,7 @@ public class MDialog : MonoBehaviour
         ActivePanel();
         Time.timeScale = 0;
         SetMode(2);
-        Game.instance.transform.GetComponent<PanelFading>().SetAlpha(0);
+        PanelFading.Instance.SetAlpha(0);
         SetDialogTitle(title);
         this.line1.text = line1;
         this.line2.text = line2;

@@ -23,7 +23,6 @@ public static class PeldaraSDKHelper
     public static Action OnInterstitialAdSuccess;
     public static Action OnPurchaseSucceed;
 
-    private static bool initialized = false;
     private static int orderCount = 0;
 
     /// <summary>
@@ -35,15 +34,10 @@ public static class PeldaraSDKHelper
     }
 
     /// <summary>
-    /// Creates the SDK receivers and starts the SDK, once.
+    /// Makes the SDK receivers where they are missing and starts the SDK.
     /// </summary>
     public static void Init()
     {
-        if (initialized)
-        {
-            return;
-        }
-        initialized = true;
         SDKCallback receiver = SDKCallback.instance;
         PeldaraAndroidSdkObj.Instance();
         PlatformSdk.Init();

@@ -75,7 +75,7 @@ public class SDKCallback : MonoBehaviour
         {
             case "1"://登陆成功
 
-                OnLoginSuc(jsonObject["userinfo"].ToString());
+                OnLoginSuc(jsonObject["userinfo"].str);
                 break;
         }
     }

@@ -18,7 +18,7 @@ namespace UnityEngine
         public static void Log(object message) { Write("", message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogException(Exception exception) { Write("Exception: ", exception); }
+        public static void LogException(Exception exception) { Runtime.lastException = exception; Write("Exception: ", exception); }
         public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
     }
 }

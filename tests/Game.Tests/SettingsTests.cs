@@ -6,7 +6,7 @@ using Xunit;
 // The engine stand-in is one per process: tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Game.Tests
+namespace GameTests
 {
     public class SettingsTests
     {

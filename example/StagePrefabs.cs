@@ -1,0 +1,438 @@
+// The battle's prefabs, as the code loads or spawns them: enemies (Prefabs/enemy), balls (Prefabs/Ball),
+// bullets (Prefabs/Bullets), drops (Prefabs/Drops), effects (Prefabs/VFX), HUD pieces (Prefabs/GUI) and
+// backgrounds (Prefabs/Backgrounds). Art is left out: a model is an object with its Animator.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using CoCoCatGame;
+
+namespace Example
+{
+    public static class StagePrefabs
+    {
+        public const string Enemy = "Prefabs/enemy/";
+        public const string Ball = "Prefabs/Ball/";
+        public const string Bullet = "Prefabs/Bullets/";
+        public const string Drop = "Prefabs/Drops/";
+        public const string Vfx = "Prefabs/VFX/";
+        public const string Gui = "Prefabs/GUI/";
+
+        // The staff stage's credits (stage 65534), each a still enemy.
+        private static readonly string[] Staff = { "LP", "P1", "P2", "P3", "Planner", "Director", "LA", "2D1", "2D2", "3D1", "3D2",
+            "EXEPD1", "EXEPD2", "SE", "BGM", "UI", "Sound", "TH0", "ST0", "ST1", "ST2", "ST3", "ST4", "ST5", "ST6", "SZ2D1", "SZ2D2",
+            "SZDev1", "SZDev2" };
+
+        public static void Register()
+        {
+            // Effects first: the other prefabs hold them in their fields.
+            foreach (string name in new[] { "VFX_Transport", "VFX_Glass_Break", "VFX_HitEnemy", "VFX_HitEnemyCritical", "VFX_BulletHit", "VFX_BeamHit" })
+            {
+                Register(Vfx + name, () => Effect(name, true));
+            }
+            Register(Vfx + "VFX_BallDie", () => Effect("VFX_BallDie", true));
+            Register(Vfx + "VFX_Ghost", () => Effect("VFX_Ghost", false, typeof(GhostAnimation)));
+            Register(Vfx + "VFX_BombExplosion", () => Effect("VFX_BombExplosion", false, typeof(VFX_Explosion), typeof(unTimeScaledParticle)));
+            Register(Vfx + "VFX_FairyRange", () => Effect("VFX_FairyRange", true, typeof(unTimeScaledParticle)));
+
+            RegisterGui();
+            RegisterBullets();
+            RegisterEnemies();
+            RegisterBalls();
+            RegisterDrops();
+            for (int i = 0; i <= 3; i++)
+            {
+                int n = i;
+                Register("Prefabs/Backgrounds/Background_" + n, () => Background(n));
+            }
+        }
+
+        public static GameObject Load(string path)
+        {
+            return Resources.Load(path) as GameObject;
+        }
+
+        private static void Register(string path, Func<GameObject> build)
+        {
+            EngineHost.RegisterPrefab(path, build);
+        }
+
+        // A 3D object at a '/' path under root, made where missing.
+        private static GameObject Part(GameObject root, string path)
+        {
+            Transform at = root.transform;
+            foreach (string part in path.Split('/'))
+            {
+                Transform next = at.Find(part);
+                at = next != null ? next : Kit.Obj(part, at).transform;
+            }
+            return at.gameObject;
+        }
+
+        private static T Add<T>(GameObject root, string path) where T : Component
+        {
+            GameObject go = path == null ? root : Part(root, path);
+            T c = go.GetComponent<T>();
+            return c != null ? c : go.AddComponent<T>();
+        }
+
+        private static void Particles(GameObject root, string path)
+        {
+            Add<ParticleSystem>(root, path);
+            Add<Renderer>(root, path);
+        }
+
+        private static T Trigger<T>(GameObject go) where T : Collider
+        {
+            T c = go.AddComponent<T>();
+            c.isTrigger = true;
+            return c;
+        }
+
+        private static void Body(GameObject go)
+        {
+            Rigidbody rb = go.AddComponent<Rigidbody>();
+            rb.isKinematic = true;
+            rb.useGravity = false;
+        }
+
+        // ---- effects ----
+
+        // Short effects put themselves back in the pool, or go if no pool made them (SelfDestroyCoroutine).
+        private static GameObject Effect(string name, bool shortLived, params Type[] scripts)
+        {
+            GameObject go = Kit.Obj(name);
+            Particles(go, null);
+            foreach (Type t in scripts)
+            {
+                go.AddComponent(t);
+            }
+            if (shortLived)
+            {
+                go.AddComponent<SelfDestroyCoroutine>().destroyTimer = 0.5f;
+            }
+            return go;
+        }
+
+        // ---- HUD pieces ----
+
+        private static void RegisterGui()
+        {
+            Register(Gui + "DamageLabel", () =>
+            {
+                GameObject go = Kit.UI("DamageLabel");
+                go.AddComponent<Animator>();
+                DamageLabelControl label = go.AddComponent<DamageLabelControl>();
+                label.NORMAL_COLOR = Color.white;
+                label.CRITICAL_COLOR = new Color(1f, 0.8f, 0f);
+                label.HEAL_COLOR = Color.green;
+                label.SKILL_COLOR = new Color(1f, 0.4f, 0.1f);
+                label.SP_COLOR = new Color(0f, 1f, 1f);
+                label.FEVER_COLOR = new Color(1f, 0f, 1f);
+                label.LVUP_COLOR = Color.yellow;
+                label.SPEEDUP_COLOR = Color.blue;
+                Kit.Text(go.transform, "Number");
+                Kit.Text(go.transform, "Number/Critical", "Critical!");
+                return go;
+            });
+            Register(Gui + "EnemyIndicator", () => Bar("EnemyIndicator"));
+            Register(Gui + "EnemyBossIndicator", () => Bar("EnemyBossIndicator"));
+            Register(Gui + "BossIndicator", () =>
+            {
+                GameObject go = Kit.UI("BossIndicator");
+                go.AddComponent<Image>();
+                go.AddComponent<BossIndicator>();
+                return go;
+            });
+        }
+
+        private static GameObject Bar(string name)
+        {
+            GameObject go = Kit.UI(name);
+            go.AddComponent<EnemyIndicatorControl>();
+            Kit.Add<Image>(go.transform, "HP_Quantity");
+            return go;
+        }
+
+        // ---- bullets ----
+
+        private static void RegisterBullets()
+        {
+            Register(Bullet + "EnemyBullet01", () => BulletBody<EnemyBullet01>("EnemyBullet01"));
+            Register(Bullet + "EnemyBullet03", () => BulletBody<EnemyBullet03>("EnemyBullet03"));
+            Register(Bullet + "EnemyBullet04", () => BulletBody<EnemyBullet04>("EnemyBullet04"));
+            Register(Bullet + "EnemyBulletDrill", () =>
+            {
+                GameObject go = BulletBody<EnemyBulletDrill>("EnemyBulletDrill");
+                Part(go, "bulletCore/blackcatdrill");
+                return go;
+            });
+            Register(Bullet + "EnemyBulletPunch", () =>
+            {
+                GameObject go = BulletBody<EnemyBulletPunch>("EnemyBulletPunch");
+                go.GetComponent<EnemyBulletPunch>().redCoreMat = Resources.Load<Material>("Materials/RedCore");
+                go.GetComponent<EnemyBulletPunch>().reflectBall = true;
+                Particles(go, "bulletCore");
+                Particles(go, "bulletCore/OrbitCenter1/ParticleCenter/Moon");
+                Particles(go, "bulletCore/OrbitCenter2/ParticleCenter/Moon");
+                Particles(go, "bulletCore/ghostFire");
+                Particles(go, "bulletCore/ghostFire2");
+                return go;
+            });
+            Register(Bullet + "EnemyBulletSmoke", () =>
+            {
+                GameObject go = Kit.Obj("EnemyBulletSmoke");
+                Add<Renderer>(go, "cat_head");
+                Add<Animator>(go, "cat_head");
+                Particles(go, "Core");
+                Particles(go, "bubble");
+                BulletParts<EnemyBulletSmoke>(go);
+                Particles(go, null);
+                return go;
+            });
+        }
+
+        private static GameObject BulletBody<T>(string name) where T : EnemyBulletBase
+        {
+            GameObject go = Kit.Obj(name);
+            Add<Renderer>(go, "bulletCore");
+            BulletParts<T>(go);
+            return go;
+        }
+
+        // The first child is the bullet's core (EnemyBulletBase.bulletTr).
+        private static void BulletParts<T>(GameObject go) where T : EnemyBulletBase
+        {
+            go.tag = "tag_enemy_bullet";
+            go.AddComponent<T>().vfx_hit = Load(Vfx + "VFX_BulletHit");
+            Trigger<SphereCollider>(go).radius = 2f;
+        }
+
+        // ---- enemies ----
+
+        private static void RegisterEnemies()
+        {
+            Foe<EnemyLittleUFO, EnemyAILittleUFO>("enemyLittleUFO");
+            Foe<EnemyRecoverLittleUFO, EnemyAIRecoverLittleUFO>("enemyRecoverLittleUFO");
+            foreach (string name in new[] { "enemyBeamLittleUFO", "enemyBeamLittleUFOBoss" })
+            {
+                Foe<EnemyBeamLittleUFO, EnemyAIBeamLittleUFO>(name, go => Beam(go, false));
+            }
+            foreach (string suffix in new[] { "", "Boss" })
+            {
+                Foe<EnemyRobot, EnemyAIRobot>("enemyRobot" + suffix);
+                Foe<EnemyPoisonRobot, EnemyAIPoisonRobot>("enemyPoisonRobot" + suffix);
+                Foe<EnemySteelRobot, EnemyAISteelRobot>("enemySteelRobot" + suffix, WeakPoint);
+                Foe<EnemyRobot, EnemyAIRobot>("enemyPunchRobot" + suffix,
+                    go => go.GetComponent<EnemyBase>().bulletPrefabNames = new[] { "EnemyBulletPunch" });
+                Foe<EnemyBattleArmor, EnemyAIBattleArmor>("enemyBattleArmor" + suffix);
+                Foe<EnemyChemicalBattleArmor, EnemyAIChemicalBattleArmor>("enemyChemicalBattleArmor" + suffix);
+                Foe<EnemyCommanderBattleArmor, EnemyAICommanderBattleArmor>("enemyCommanderBattleArmor" + suffix);
+                Foe<EnemySteelBattleArmor, EnemyAISteelBattleArmor>("enemySteelBattleArmor" + suffix, WeakPoint);
+            }
+            Foe<EnemyBlackCat, EnemyAIBlackCat>("enemyBlackCat");
+            Foe<EnemyBlackCatClone, EnemyAIBlackCatClone>("enemyBlackCatClone");
+            Foe<EnemyBlackCatDummy, EnemyAIBlackCatDummy>("enemyBlackCatDummy");
+            Foe<EnemyBlackCatDummy, EnemyAIBlackCatDummy>("enemyBlackCatSoldier");
+            Foe<EnemyBlackCatBlock, EnemyAIBlackCatBlock>("enemyBlackCatDummyBlock");
+            Foe<EnemyChicken, EnemyAIChick>("enemyChicken");
+            Foe<EnemyBossFunnel, EnemyAIBossFunnel>("enemyBossFunnel");
+            Foe<EnemyBossUFO, EnemyAIBossUFO>("enemyBossUFO", BossUFO);
+            Foe<EnemyBossUFO1, EnemyAIBossUFO1>("enemyBossUFO1", BossUFO);
+            Foe<EnemyBossUFO2, EnemyAIBossUFO2>("enemyBossUFO2", BossUFO);
+            foreach (string name in Staff)
+            {
+                Foe<EnemySimpleObject, EnemyAISimpleObject>("enemyStaff" + name);
+            }
+            Register(Enemy + "WhiteObstacle", () =>
+            {
+                GameObject go = Kit.Obj("WhiteObstacle");
+                go.tag = "tag_boxobstacle";
+                Trigger<BoxCollider>(go);
+                go.AddComponent<MeshRenderer>();
+                return go;
+            });
+        }
+
+        private static void Foe<TBody, TAi>(string name, Action<GameObject> extra = null) where TBody : EnemyBase where TAi : EnemyAIBase
+        {
+            Register(Enemy + name, () =>
+            {
+                GameObject go = FoeBody(name, typeof(TBody), typeof(TAi));
+                if (extra != null)
+                {
+                    extra(go);
+                }
+                return go;
+            });
+        }
+
+        // An enemy: its EnemyBase kind and AI, a trigger capsule tagged tag_enemy (a kinematic body, so that
+        // enemies also touch each other), and the "model" whose Animator the AI reads and whose animation
+        // events AnimeEventReceiver passes on.
+        private static GameObject FoeBody(string name, Type body, Type ai)
+        {
+            GameObject go = Kit.Obj(name);
+            go.tag = "tag_enemy";
+            go.AddComponent(body);
+            go.AddComponent(ai);
+            CapsuleCollider capsule = Trigger<CapsuleCollider>(go);
+            capsule.radius = 4f;
+            capsule.height = 10f;
+            Body(go);
+            Add<Animator>(go, "model");
+            Add<AnimeEventReceiver>(go, "model");
+            Add<MeshRenderer>(go, "model");
+            return go;
+        }
+
+        // The steel kinds' armour halves hits on the body; their back is a weak point (tag_weakpoint).
+        private static void WeakPoint(GameObject go)
+        {
+            GameObject weak = Part(go, "weakpoint");
+            weak.tag = "tag_weakpoint";
+            weak.transform.localPosition = new Vector3(0f, 0f, -4f);
+            Trigger<CapsuleCollider>(weak).radius = 1.5f;
+        }
+
+        private static void Beam(GameObject go, bool boss)
+        {
+            GameObject beam = Part(go, "model/beam");
+            beam.AddComponent<LineRenderer>().enabled = false;
+            VFXBeam vfx = beam.AddComponent<VFXBeam>();
+            vfx.isBoss = boss;
+            vfx.hitVFX = Load(Vfx + "VFX_BeamHit");
+        }
+
+        // The boss UFO carries its three funnels, asleep until its TakeoverFunnel event sends them out.
+        private static void BossUFO(GameObject go)
+        {
+            Beam(go, true);
+            for (int i = 1; i <= 3; i++)
+            {
+                GameObject funnel = FoeBody("Funnel" + i, typeof(EnemyBossFunnel), typeof(EnemyAIBossFunnel));
+                funnel.transform.SetParent(Part(go, "Funnels").transform, false);
+                funnel.transform.localPosition = new Vector3((i - 2) * 10f, 0f, -6f);
+                funnel.SetActive(false);
+            }
+        }
+
+        // ---- balls ----
+
+        private static void RegisterBalls()
+        {
+            Register(Ball + "Ball", () => BallBody<CloneBallCtrl>("Ball"));
+            Register(Ball + "BombBall", () =>
+            {
+                GameObject go = BallBody<BombBallCtrl>("BombBall");
+                GameObject fx = Load(Vfx + "VFX_BombExplosion");
+                go.GetComponent<BombBallCtrl>().bombEffect = new[] { fx, fx, fx, fx, fx, fx };
+                return go;
+            });
+            Register(Ball + "SlowBall", () => BallBody<ChaosBallCtrl>("SlowBall"));
+            Register(Ball + "DrillBall", () =>
+            {
+                GameObject go = BallBody<DrillBallCtrl>("DrillBall");
+                Particles(go, "VFX_Drill/Spin");
+                return go;
+            });
+            Register(Ball + "RocketBall", () => BallBody<BallCtrl>("RocketBall"));
+            Register(Ball + "FairyBall", () =>
+            {
+                GameObject go = BallBody<FairyBallCtrl>("FairyBall");
+                GameObject fx = Load(Vfx + "VFX_FairyRange");
+                go.GetComponent<FairyBallCtrl>().skillParticle = new[] { fx, fx, fx };
+                Add<Animator>(go, "VFXSkill/Range");
+                return go;
+            });
+            Register(Ball + "MagnetBall", () => BallBody<BallCtrl>("MagnetBall"));
+            Register(Ball + "FighterBall", () =>
+            {
+                GameObject go = BallBody<FighterBallCtrl>("FighterBall");
+                Add<Animator>(go, "ball/ball");
+                Particles(go, "ball/ball/hand_L/Flame");
+                Particles(go, "ball/ball/hand_R/Flame");
+                return go;
+            });
+            for (int i = 1; i <= 3; i++)
+            {
+                string name = "ninjaBall" + i;
+                Register(Ball + name, () => BallBody<BallCtrl>(name));
+            }
+        }
+
+        // A ball: its BallCtrl kind with BallFXControl and the effect children they look up, a kinematic body
+        // with a trigger sphere (it is what meets enemies, bullets and drops), and an Animator.
+        private static GameObject BallBody<T>(string name) where T : BallCtrl
+        {
+            GameObject go = Kit.Obj(name);
+            T ball = go.AddComponent<T>();
+            ball.HitEffect = Load(Vfx + "VFX_HitEnemy");
+            ball.HitEffectCritical = Load(Vfx + "VFX_HitEnemyCritical");
+            ball.DieVFXPrefab = Load(Vfx + "VFX_BallDie");
+            ball.debugSkillLevel = -1;
+            go.AddComponent<BallFXControl>().isPaused = true;
+            go.AddComponent<Animator>();
+            Body(go);
+            Trigger<SphereCollider>(go).radius = 3f;
+            Add<MeshRenderer>(go, "ball");
+            Add<MeshRenderer>(go, "ball/ball");
+            Add<TrailRenderer>(go, "tail").enabled = false;
+            Add<TrailRenderer>(go, "speedTail").enabled = false;
+            Add<TrailRenderer>(go, "attackTail").enabled = false;
+            Particles(go, "BallAura");
+            Part(go, "VFX_SkillCharge").SetActive(false);
+            Add<unTimeScaledParticle>(go, "VFX_SkillRelease");
+            Particles(go, "VFX_SkillRelease/Burst");
+            Add<VFXBallStrike>(go, "VFX_StrikeBall");
+            Particles(go, "VFX_StrikeBall");
+            Particles(go, "VFX_SpeedUp");
+            Particles(go, "VFX_SpeedUp/SpeedUpAura");
+            Part(go, "shadow").SetActive(false);
+            return go;
+        }
+
+        // ---- drops ----
+
+        private static void RegisterDrops()
+        {
+            foreach (string name in new[] { "ItemRecover", "ItemPowerUp", "ItemFever", "ItemSp", "ItemHaste" })
+            {
+                string n = name;
+                Register(Drop + n, () =>
+                {
+                    GameObject go = Kit.Obj(n);
+                    go.tag = "tag_drop_item";
+                    go.AddComponent<DropItemBase>();
+                    Trigger<SphereCollider>(go).radius = 3f;
+                    Add<Animator>(go, "item");
+                    Add<ItemAnimationReceiver>(go, "item");
+                    Particles(go, "item/VFX_Item");
+                    Part(go, "item/VFX_Item").SetActive(false);
+                    Add<SpriteRenderer>(go, "shadowsprite");
+                    return go;
+                });
+            }
+        }
+
+        // ---- backgrounds ----
+
+        // Three scrolling parts and no Animator, so BackgroundMovementAnimation moves them itself.
+        private static GameObject Background(int n)
+        {
+            GameObject go = Kit.Obj("Background_" + n);
+            go.transform.position = new Vector3(0f, -20f, 150f);
+            BackgroundMovementAnimation anim = go.AddComponent<BackgroundMovementAnimation>();
+            anim.speedMin = 8f;
+            anim.speedMax = 12f;
+            anim.leftBound = -120f;
+            anim.rightBound = 120f;
+            anim.downBound = -10f;
+            anim.upBound = 30f;
+            for (int i = 1; i <= 3; i++)
+            {
+                Add<SpriteRenderer>(go, "part_" + i).transform.localPosition = new Vector3(i * 60f - 120f, 10f, 0f);
+            }
+            return go;
+        }
+    }
+}
