@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -10,19 +8,10 @@ namespace GameTests
 {
     public class SettingsTests
     {
-        // A fresh data folder and an empty engine, as at a first start.
-        internal static string FreshDataFolder()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", dir);
-            EngineHost.Reset();
-            return dir;
-        }
-
         [Fact]
         public void SquaishSettingsAreBackAfterSaveAndFreshLoad()
         {
-            FreshDataFolder();
+            TestGame.FreshDataFolder();
             SquaishPersistence first = new GameObject("Persistence").AddComponent<SquaishPersistence>();
             first.ClearedStages = 3;
             first.MuteBGM(true);

@@ -8,21 +8,12 @@ namespace GameTests
 {
     public class StartTests
     {
-        // As the start does: the scenes and prefabs, the boot scene, the boot frames.
-        private static void StartGame()
-        {
-            Scenes.RegisterAll();
-            EngineHost.LoadScene(Scenes.Boot);
-            EngineHost.Step(Program.BootFrames);
-        }
-
         // First start: title, sign-in, a new profile, tap, the comic, its skip, the first game.
         // Second start on the same folder: the profile is loaded and a tap goes home.
         [Fact]
         public void FirstStartMakesAProfileAndShowsTheComicTheNextGoesHome()
         {
-            string dir = SettingsTests.FreshDataFolder();
-            StartGame();
+            string dir = TestGame.Start();
             Assert.Null(EngineHost.LastException);
             Assert.Equal("TitleScene", Application.loadedLevelName);
             Assert.NotEmpty(GameObject.Find("TouchToStart/Tips").GetComponent<Text>().text);
@@ -36,11 +27,8 @@ namespace GameTests
             Program.Run("press Comic/SkipButton");
             Program.Run("step 200");
             Assert.Equal("GameScene", Application.loadedLevelName);
-            EngineHost.Quit();
 
-            EngineHost.Reset();
-            PanelLoading.sceneToLoad = "TitleScene"; // as in a new process
-            StartGame();
+            TestGame.Restart();
             Assert.Null(EngineHost.LastException);
             Program.Run("tap 540 960");
             Program.Run("step 200");
