@@ -310,6 +310,7 @@ namespace Example
             ConfigScript config = panel.AddComponent<ConfigScript>();
             LogoutButton logout = Kit.Add<LogoutButton>(panel.transform, "Logout");
             Kit.Button(panel.transform, "Logout", logout, "Logout");
+            Kit.Button(panel.transform, "Staff", config, "StaffButtonPressed");
             Kit.Button(panel.transform, "Close", config, "DeactivePanel");
             return panel;
         }

@@ -194,23 +194,30 @@ namespace Example
                 Kit.Obj("Background" + i, tr).transform.localPosition = new Vector3(-1726f + 200f * i, 14f, 23f);
             }
             Transform chara = Kit.Obj("Character", tr).transform;
-            chara.gameObject.AddComponent<ShareSceneCharacterControl>();
+            Kit.Set(share, "mainChara", chara.gameObject.AddComponent<ShareSceneCharacterControl>());
             foreach (string cat in new[] { "WhiteCat", "PunkCat", "RobotCat", "DogCat" })
             {
                 Kit.Obj(cat, chara);
             }
             Transform balls = Kit.Obj("Catballs", tr).transform;
-            balls.gameObject.AddComponent<ShareSceneCatballControl>();
+            Kit.Set(share, "catballs", balls.gameObject.AddComponent<ShareSceneCatballControl>());
             for (int i = 1; i <= 4; i++)
             {
                 Kit.Obj("Catball" + i, balls);
             }
             Transform enemies = Kit.Obj("Enemies", tr).transform;
-            enemies.gameObject.AddComponent<ShareSceneEnemyControl>();
+            Kit.Set(share, "enemy", enemies.gameObject.AddComponent<ShareSceneEnemyControl>());
             Kit.Obj("Enemy1", enemies);
             Kit.Obj("Enemy2", enemies);
             share.shareCamera = Kit.Obj("ShareCamera", tr).AddComponent<Camera>();
             share.shareCamera.enabled = false;
+            // The four panel cameras (cam1..cam4), each rendered into its own texture.
+            for (int i = 1; i <= 4; i++)
+            {
+                Camera cam = Kit.Obj("Camera" + i, tr).AddComponent<Camera>();
+                cam.enabled = false;
+                Kit.Set(share, "cam" + i, cam);
+            }
 
             Transform ui = Kit.UI("Canvas_share", tr).transform;
             ui.gameObject.AddComponent<Canvas>();

@@ -18,6 +18,8 @@ namespace Example
             EngineHost.RegisterScene("StageSelectScene", HomeScene.Build);
             EngineHost.RegisterScene("GameScene", GameScene.Build);
             EngineHost.RegisterScene("TianTiChallenge", TianTiScene.Build);
+            EngineHost.RegisterScene(ConfigScript.STAFF_SCENE, StaffScene.Build);
+            EngineHost.RegisterScene(StepAnimationScene.Name, StepAnimationScene.Build);
             EngineHost.RegisterScene("ResultScene", ResultScene.Build);
         }
 

@@ -314,6 +314,11 @@ namespace Example
                 funnel.transform.localPosition = new Vector3((i - 2) * 10f, 0f, -6f);
                 funnel.SetActive(false);
             }
+            // The model parts the share picture hides.
+            foreach (string part in new[] { "blackcatUfo1", "blackcatUfo2", "blackcatUfo3", "blackcatUfo4", "ufoBoss:ufoBoss/ufoBoss:aOnlyGrp" })
+            {
+                Part(go, "model/" + part);
+            }
         }
 
         // ---- balls ----
@@ -369,7 +374,6 @@ namespace Example
             ball.HitEffect = Load(Vfx + "VFX_HitEnemy");
             ball.HitEffectCritical = Load(Vfx + "VFX_HitEnemyCritical");
             ball.DieVFXPrefab = Load(Vfx + "VFX_BallDie");
-            ball.debugSkillLevel = -1;
             go.AddComponent<BallFXControl>().isPaused = true;
             go.AddComponent<Animator>();
             Body(go);
@@ -395,14 +399,16 @@ namespace Example
 
         private static void RegisterDrops()
         {
-            foreach (string name in new[] { "ItemRecover", "ItemPowerUp", "ItemFever", "ItemSp", "ItemHaste" })
+            // Each drop carries the item class of its name.
+            foreach (Type type in new[] { typeof(ItemRecover), typeof(ItemPowerUp), typeof(ItemFever), typeof(ItemSp), typeof(ItemHaste) })
             {
-                string n = name;
+                Type item = type;
+                string n = type.Name;
                 Register(Drop + n, () =>
                 {
                     GameObject go = Kit.Obj(n);
                     go.tag = "tag_drop_item";
-                    go.AddComponent<DropItemBase>();
+                    go.AddComponent(item);
                     Trigger<SphereCollider>(go).radius = 3f;
                     Add<Animator>(go, "item");
                     Add<ItemAnimationReceiver>(go, "item");

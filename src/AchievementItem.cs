@@ -286,7 +286,7 @@ public class AchievementItem : MonoBehaviour
 				new EventLogData().SaveEventData (EventLogData.EventType.GetAchieveReward,achievementId);
 				new EventLogData().SaveEventData (EventLogData.EventType.GetGiftTime,config.count.ToString());
 				Debug.Log("REWARD_ITEM_TIME");
-				StoreInventory.GiveItem("good_revive", config.count);
+				StoreInventory.GiveItem("good_time_revive", config.count);
 				rewardName = rewardStr[config.type];
 				Debug.Log("REWARD_ITEM_TIME Soomla end");
             }

@@ -5,9 +5,9 @@ using Soomla.Store;
 /// <summary>
 /// Ball panel on the same object as the ball shop. Each ball has a child "Balls/Ball&lt;id&gt;" with
 /// "Lock" and "Equipped" objects and "Level" and "Fragment" Texts; "Processing" covers the panel
-/// while a purchase runs. Pressing a ball opens PanelUpgradeConfirm for its unlock or next
-/// upgrade; OK buys it through the shop. Owned balls can be equipped in slot 0 (first) or 1
-/// (second).
+/// while a purchase runs. Pressing a ball draws its stats on the Penta below the panel and opens
+/// PanelUpgradeConfirm for its unlock or next upgrade; OK buys it through the shop. Owned balls
+/// can be equipped in slot 0 (first) or 1 (second).
 /// </summary>
 public class BallSelectorPanelCtrl : MonoBehaviour
 {
@@ -78,6 +78,11 @@ public class BallSelectorPanelCtrl : MonoBehaviour
         bool isUnlock = !data.ball.ContainsKey(id);
         int level = isUnlock ? 0 : data.ball[id].exp + 1;
         bool hasCoin = isUnlock ? shop.canAffordBall(id) : shop.canAffordBallUpgrade(id);
+        Penta penta = GetComponentInChildren<Penta>();
+        if (penta != null)
+        {
+            penta.UpdateUI(id, level);
+        }
         // A maxed ball is refused by the shop with its own dialog.
         PanelUpgradeConfirm.VoidDelegate onOK = delegate
         {

@@ -80,7 +80,7 @@ public class BombBallCtrl : BallCtrl
 				continue;
 
 			EnemyBulletBase enemyBullet = bullet.GetComponent<EnemyBulletBase>();
-			enemyBullet.TakeDamage(99999, true);
+			enemyBullet.TakeDamage(99999, false, true);
 		}
 
 		for (int i = StageManager.Instance.enemyList.Count - 1; i >= 0; i--) 

@@ -5,6 +5,9 @@ using UnityEngine;
 /// </summary>
 public class Commonfunction
 {
+    private static readonly string[] StoreItemIds = { "good_revive", "good_time_revive", "good_stamina", "currency_ruby", "currency_coin" };
+    private static readonly string[] StoreItemIcons = { "revive", "time_revive", "stamina", "ruby", "coin" };
+
     /// <summary>
     /// The key for the signed-in user: the same suffix as the user's save files (see Game.GenFileName),
     /// so values of different accounts do not mix.
@@ -18,8 +21,17 @@ public class Commonfunction
         return Game.instance.GenFileName(key);
     }
 
+    /// <summary>
+    /// The icon of a store item id (as ladder boxes give them: currencies, goods, fragments); the
+    /// shop's pack ids get their pack's icon.
+    /// </summary>
     public static Sprite GetItemSpriteByItemID(string itemID)
     {
+        int i = System.Array.IndexOf(StoreItemIds, itemID);
+        if (i >= 0)
+        {
+            return Resources.Load<Sprite>("Sprite/Items/" + StoreItemIcons[i]);
+        }
         return GoodsdiscountController.GetItemSpriteByItemID(itemID);
     }
 

@@ -5,6 +5,8 @@ using UnityEngine;
 /// </summary>
 public class ConfigScript : MonoBehaviour
 {
+    public const string STAFF_SCENE = "StaffScene";
+
     private static ConfigScript _instance;
     public static ConfigScript instance
     {
@@ -27,5 +29,20 @@ public class ConfigScript : MonoBehaviour
     public void DeactivePanel()
     {
         gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// The "Staff" button: the credits stage, once the highest unlocked wave passes 30.
+    /// </summary>
+    public void StaffButtonPressed()
+    {
+        if (!Game.instance.IsStaffUnlocked())
+        {
+            return;
+        }
+        EventLog.Save(EventLog.EventType.ButtonClick, EventLog.ButtonClick.ConfigStaff.ToString());
+        Game.instance.ActiveStageId = StageAccessor.STAFF_STAGE_ID;
+        Game.instance.InitOnePlayData();
+        SceneManager.Instance.ChangeScene(STAFF_SCENE);
     }
 }

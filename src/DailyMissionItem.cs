@@ -9,6 +9,12 @@ public class DailyMissionItem : MonoBehaviour
 {
     public int index;
 
+    // Drawn each time the daily tab shows it.
+    void OnEnable()
+    {
+        UpdateUI();
+    }
+
     public void UpdateUI()
     {
         DailyMissionManager.DailyMissionInfo info = DailyMissionManager.Instance.GetDailyMissionInfo();

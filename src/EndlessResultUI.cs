@@ -157,6 +157,7 @@ public class EndlessResultUI : MonoBehaviour {
             if ((leftTimestamp <= 0) && (leftTimestamp <= 0))
             {
                 PeldaraSDKHelper.ShowInterstitialAd("7");
+                Game.instance.playerData.pausePopupAdsTimestamp = currentTimestamp;
                 // The success callback is assigned after the show request. This assumes the
                 // callback fires later and not during the call itself.
                 PeldaraSDKHelper.OnInterstitialAdSuccess = OnShowInterstitialAdSucc;

@@ -24,13 +24,14 @@ public class FeverIndicator : MonoBehaviour
             _instance = this;
         }
         feverGauge = this.transform.FindChild("Gauge").GetComponent<Image>();
+        // Reset here, before any Start: a resumed run's fever is restored from StageManager.Start.
+        ResetFever();
     }
 
     // Use this for initialization
     void Start()
     {
         EventManager.onFeverEnd += OnFeverEnd;
-        ResetFever();
         originalColor = feverGauge.color;
 		// The tint step is fixed from the first frame's deltaTime, so later tint speed does not
 		// follow frame rate; with tintTime 1000 it is deltaTime per frame, about 1/60 at 60 fps.

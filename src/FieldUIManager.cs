@@ -267,6 +267,7 @@ public class FieldUIManager : MonoBehaviour {
 
 			if (misc <= 0) {    // 如果超过间隔时间，弹广告
 				PeldaraSDKHelper.ShowInterstitialAd("6");
+				Game.instance.playerData.pausePopupAdsTimestamp = third;
 				// The success callback is assigned after the show call, and it replaces any
 				// earlier handler.
 				PeldaraSDKHelper.OnInterstitialAdSuccess = OnShowInterstitialAdSucc;
@@ -277,13 +278,16 @@ public class FieldUIManager : MonoBehaviour {
 
 	// 展示完插屏广告后，接着弹出“是否去除广告”
 	private void OnShowInterstitialAdSucc() {
-		// Runs only after an interstitial reports success. Declining closes the dialog with no
-		// further action.
+		// Runs only after an interstitial reports success. Closing the dialog resumes time, so
+		// either answer puts the pause back: the pause panel is still up.
 		DialogIndicator.instance.SetDialogTitle(LocalizationManager.dictionary["info_title"]);
 		DialogIndicator.instance.SetContent("是否花费6元购买去除广告？");
 		DialogIndicator.instance.ShowDialog (() => {
+			Time.timeScale = 0;
 			PeldaraSDKHelper.PeldaraPay ("com.solvetec.cubecat.removead");
-		}, () => {}, false);
+		}, () => {
+			Time.timeScale = 0;
+		}, false);
 	}
 
 	// 取消暂停按钮

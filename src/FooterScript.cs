@@ -84,7 +84,8 @@ public class FooterScript : MonoBehaviour
 			this.panelBall.SetActive(true);
 			this.homeBg.SetActive(true);
 			this.panelHome.SetActive(true);
-			HomeCatCtrl.Instance.transform.gameObject.SetActive(true);
+			HomeCatCtrl.Instance.transform.parent.gameObject.SetActive(true);
+			PowerupUIManager.instance.root3d.parent.gameObject.SetActive(false);
 			HomeCatCtrl.Instance.Refresh();
 			AudioManager.Instance.StopAndPlayNewBgm("main_theme", true, 0.3f, 0f);
 			NotificationCtrl.Instance.DisplayNotification();
@@ -177,8 +178,7 @@ public class FooterScript : MonoBehaviour
 	{
 		if (this.currentTag != FooterScript.CurrentTag.POWERUP)
 		{
-			// The home cat's parent is hidden here, while the home tab re-enables the cat object
-			// itself.
+			// The home cat's parent is hidden here; the home tab shows it again.
 			HomeCatCtrl.Instance.transform.parent.gameObject.SetActive(false);
 			this.panelFade.SetActive(true);
 			this.panelBall.SetActive(true);

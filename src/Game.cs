@@ -158,7 +158,10 @@ public class Game : MonoBehaviour {
 			StoreInventory.GiveItem("fighter_fragment", Config.Instance._catballCosts["fighter_cat"][0].fragment);
         }
 
+        // InitData runs again on each sign-in and SwitchData: subscribe once.
+        StoreEvents.OnCurrencyBalanceChanged -= OnCurrencyBalanceChanged;
         StoreEvents.OnCurrencyBalanceChanged += OnCurrencyBalanceChanged;
+        StoreEvents.OnGoodBalanceChanged -= OnGoodBalanceChanged;
         StoreEvents.OnGoodBalanceChanged += OnGoodBalanceChanged;
 
         //如果有战机
@@ -212,7 +215,10 @@ public class Game : MonoBehaviour {
     {
         HasBuyRemoveAd = true;
         PlayerPrefs.SetInt(BuyRemoveAdKey, 1);
-        HeaderUIManager.instance.RefreshAll();
+        if (HeaderUIManager.instance != null)
+        {
+            HeaderUIManager.instance.RefreshAll();
+        }
         new EventLogData().SaveEventData(EventLogData.EventType.BuyRemoveAd, string.Empty);
         DialogIndicator.instance.ShowSimpleDialog(LocalizationManager.dictionary["error_title"], "广告已去除");
     }

@@ -204,8 +204,7 @@ public class LoginAchievementItem : MonoBehaviour
         {
             new EventLogData().SaveEventData(EventLogData.EventType.GetAchieveReward, "login times:" + loginTimes);
             new EventLogData().SaveEventData(EventLogData.EventType.GetGiftTime, rewardNum.ToString());
-            // This branch grants the same store item id as the revive branch.
-            StoreInventory.GiveItem("good_revive", rewardNum);
+            StoreInventory.GiveItem("good_time_revive", rewardNum);
         }
         else if (rewardType >= 1000)//碎片
         {

@@ -136,6 +136,10 @@ public class MainGameCtrl : BaseCtrl
 		if (state == GAME_STATE.READY)
 		{
 			StageManager.Instance.UpdateStage(firstEnemyDelay, true);
+			if (BallSwitchIndicator.Instance != null)
+			{
+				BallSwitchIndicator.Instance.StartCountDown();
+			}
 		}
 	}
 

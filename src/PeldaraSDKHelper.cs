@@ -40,6 +40,7 @@ public static class PeldaraSDKHelper
     {
         SDKCallback receiver = SDKCallback.instance;
         PeldaraAndroidSdkObj.Instance();
+        QuickSDKCallback.InitCallback();
         PlatformSdk.Init();
     }
 

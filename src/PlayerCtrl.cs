@@ -520,8 +520,8 @@ public class PlayerCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The ball's numbers by level come from Config: attack range, critical rate and top speed
-	/// (the ball's properties), SP charge and switch cool-down.
+	/// The ball's numbers by level come from Config: attack range, critical rate and speed
+	/// (the ball's properties; as both its top and lowest speed), SP charge and switch cool-down.
 	/// </summary>
 	private void ApplyBallTables(BallCtrl ball, int ballId)
 	{
@@ -536,6 +536,7 @@ public class PlayerCtrl : MonoBehaviour
 			ball.atkTableMax[i] = properties[i].attackUp;
 			ball.criticalRat[i] = properties[i].critical;
 			ball.ballSpeedMax[i] = properties[i].speed;
+			ball.ballSpeedMin[i] = properties[i].speed;
 			ball.spCharge[i] = Config.chgOfBall[ballId, i];
 			ball.readyCoolDown[i] = Config.rdyOfBall[ballId, i];
 		}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.IO;
@@ -24,7 +25,9 @@ public class QCloudLogUploader {
 		this._targetLogFiles.Add ("wave", OnUploadWaveLogSuccess);
 		this._targetLogFiles.Add ("event", OnUploadEventLogSuccess);
 
-		this._host = "web.file.myqcloud.com";
+		// The upload host ("host[:port]") comes from the setting LOG_UPLOAD_HOST, which points it at
+		// a server on this machine; without the setting nothing is sent and the logs stay.
+		this._host = Environment.GetEnvironmentVariable("LOG_UPLOAD_HOST");
 		this._endpoint = "/files/v1";
 		this._appId = "YOUR_QCLOUD_APP_ID";
 		this._bucketId = "YOUR_QCLOUD_BUCKET_ID";
@@ -79,6 +82,24 @@ public class QCloudLogUploader {
 
 
 	public void UploadLogData(string url, byte[] data, Action OnUploadSuccess) {
+		if (string.IsNullOrEmpty(this._host)) {
+			return;
+		}
+		Hashtable headers = new Hashtable();
+		headers.Add("Authorization", this._sign);
+		Game.instance.StartCoroutine(WaitForUpload(new WWW(url, data, headers), OnUploadSuccess));
+	}
+
+	/// <summary>
+	/// The local file is deleted only when the server accepted the upload.
+	/// </summary>
+	IEnumerator WaitForUpload(WWW www, Action OnUploadSuccess) {
+		yield return www;
+		if (string.IsNullOrEmpty(www.error)) {
+			OnUploadSuccess();
+		} else {
+			Debug.Log("log upload failed: " + www.url + " " + www.error);
+		}
 	}
 
 	void OnUploadPayLogSuccess () {

@@ -9,10 +9,10 @@ public class ShareSceneController : MonoBehaviour {
 
 		public EndlessResultUI endlessResult;
 		public Animator shareAnimator;
-		private Camera cam1;
-		private Camera cam2;
-		private Camera cam3;
-		private Camera cam4;
+		[SerializeField] private Camera cam1;
+		[SerializeField] private Camera cam2;
+		[SerializeField] private Camera cam3;
+		[SerializeField] private Camera cam4;
 		public Camera shareCamera;
 
 		
@@ -26,9 +26,9 @@ public class ShareSceneController : MonoBehaviour {
 		public RawImage comic2;
 		public RawImage comic3;
 		public RawImage comic4;
-		private ShareSceneCharacterControl mainChara;
-		private ShareSceneEnemyControl enemy;
-		private ShareSceneCatballControl catballs;
+		[SerializeField] private ShareSceneCharacterControl mainChara;
+		[SerializeField] private ShareSceneEnemyControl enemy;
+		[SerializeField] private ShareSceneCatballControl catballs;
 		private Transform background1;
 		private Transform background2;
 		private Transform background3;
@@ -157,9 +157,7 @@ public class ShareSceneController : MonoBehaviour {
 				yield return new WaitForSeconds (1f);
 				//final image
 				yield return new WaitForEndOfFrame ();
-				// Unlike the panels, this capture reads from the screen, so the final image is
-				// whatever is on screen once the share5 animation has played.
-				rt = new RenderTexture ((int)(640 * ratWidth), (int)(1136 * ratWidth), 24);
+				rtFinal = new RenderTexture ((int)(640 * ratWidth), (int)(1136 * ratWidth), 24);
 				shareCamera.targetTexture = this.rtFinal;       
 				RenderTexture.active = shareCamera.targetTexture;
 				shareCamera.Render ();

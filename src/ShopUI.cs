@@ -43,6 +43,7 @@ public class ShopUI : MonoBehaviour
 		tabs[1] = tr.FindChild("Base/Header/Content/Item");
 		pages[0] = tr.FindChild("Goods/Page1");
 		pages[1] = tr.FindChild("Goods/Page2");
+		contentRectTr = (RectTransform)pages[1].FindChild("Content");
 		// OnTabSelected(2) selects the ruby page on start.
 		OnTabSelected(2);
 		currentTab = 2;
@@ -122,8 +123,8 @@ public class ShopUI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Maps the scroll position to a highlighted section, comparing against currentTab.
-	/// contentRectTr must be assigned before this runs.
+	/// Maps the scroll position of Page2's content to a highlighted section, comparing against
+	/// currentTab.
 	/// </summary>
 	public void OnScrollValueChanged()
 	{

@@ -47,6 +47,8 @@ public partial class StageManager : MonoBehaviour
 	}
 	
 	protected bool isCreatingEnemy = false;
+	// Enemies taken from the queue and not yet on the field (their CreateEnemyCoroutine runs).
+	int creatingEnemyCount = 0;
 
 	public bool isPlayComic;
 
@@ -343,12 +345,16 @@ public partial class StageManager : MonoBehaviour
 
 	IEnumerator CreateEnemyCoroutine(float time, EnemyDTO enemyDTO, int i, float vfxDelay = 0.5f)
 	{
+		// The enemy counts as being created from the moment it leaves the queue until it is on the
+		// field, so the wave-clear checks do not treat the field as empty meanwhile.
+		creatingEnemyCount++;
+		isCreatingEnemy = true;
 		// The spawn effect starts vfxDelay seconds before the enemy appears. With a
 		// createEnemyDelay below vfxDelay this wait is zero or negative.
 		yield return new WaitForSeconds(time-vfxDelay);
 		if (stopCreateEnemyFlag) 
 		{
-			isCreatingEnemy = false;
+			isCreatingEnemy = --creatingEnemyCount > 0;
 			yield break;
 		}
 
@@ -364,13 +370,9 @@ public partial class StageManager : MonoBehaviour
 			effectPrefab.Spawn(new Vector3(initPos.x, EnemyBase.Y_OFFSET - 5f, initPos.z - 12), Quaternion.Euler(-90, 0, 0));
 		}
 	
-		// Stays true while the spawn effect plays, so the wave-clear checks do not treat the field
-		// as empty.
-		isCreatingEnemy = true;
-		
 		yield return new WaitForSeconds(vfxDelay);
 
-		isCreatingEnemy = false;
+		isCreatingEnemy = --creatingEnemyCount > 0;
 
 		if (MainGameCtrl.instance.state != MainGameCtrl.GAME_STATE.OVER) {
 			MainGameCtrl.instance.state = MainGameCtrl.GAME_STATE.PLAYING;
@@ -1343,13 +1345,14 @@ public partial class StageManager : MonoBehaviour
 	public void ExitGame(bool isRetired = false)
 	{
 		Game.instance.LoadOnePlayData();
-		if (Game.instance.onePlaySaveData != null)
+		// A give-up (not retired) has already logged the run as lost or timed out.
+		if (isRetired && Game.instance.onePlaySaveData != null)
 		{
 			Game.instance.onePlaySaveData.continueTime = Common.GetNowTimeSecondsSince1970();
 			Game.instance.onePlaySaveData.continueWave = waveCnt;
 			Game.instance.onePlaySaveData.continueType = 0;
 		
-			Game.instance.SaveOnePlayDataToLog(false, isRetired ? WaveLogData.ResultCode.Retire : WaveLogData.ResultCode.ForceQuit);
+			Game.instance.SaveOnePlayDataToLog(false, WaveLogData.ResultCode.Retire);
 		}
 		
 		Game.instance.RemoveTempData();
@@ -2071,7 +2074,8 @@ public partial class StageManager : MonoBehaviour
 	{
 		int enemyInQue = GetEnemyCountInQueue();
 		int enemyInList = GetEnemyListNum();
-		return enemyInQue + enemyInList;
+		// Enemies already taken from the queue but not yet on the field are left too.
+		return enemyInQue + enemyInList + creatingEnemyCount;
 	}
 
 	public int GetEnemyListNum(bool isIncludeAutoDie = false, bool isIncludeDying = true)

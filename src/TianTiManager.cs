@@ -324,7 +324,7 @@ public class TianTiManager : StageManager
                     if (submittedScore < waveCnt)
                     {
                         RemoteRequestCubecat.Instance.SubmitTiantiScore(
-                            userInfo.gameRoleID, Convert.ToInt32(userInfo.zoneId), userInfo.gameRoleName, userInfo.gameRoleGender, waveCnt, string.Empty, string.Empty, 
+                            userInfo.gameRoleID, Convert.ToInt32(userInfo.userType), userInfo.gameRoleName, userInfo.gameRoleGender, waveCnt, string.Empty, string.Empty, 
                             catTypeName[Game.instance.playerData.catId], delegate(RemoteRequest.ResultCode result, RemoteRequestCubecat.SubmitScoreResponse response) {
                                 // The stored score is updated only after the server confirms, so a
                                 // failed request is retried on the next wave clear.

@@ -18,6 +18,7 @@ namespace GameTests
             first.MuteSFX(true);
             first.MuteBGM(false);
             first.SetSelectCatId(2);
+            first.SetDifficulty(1);
             PlayerPrefs.Save();
 
             EngineHost.Reset();
@@ -26,6 +27,17 @@ namespace GameTests
             Assert.Equal(3, second.ClearedStages);
             Assert.Equal(2, second.AudioMute);
             Assert.Equal(2, second.GetSelectCatId());
+            Assert.Equal(1, second.GetInt("difficulty"));
+
+            // Nuke clears every key.
+            second.Nuke();
+            PlayerPrefs.Save();
+            EngineHost.Reset();
+            SquaishPersistence third = new GameObject("Persistence").AddComponent<SquaishPersistence>();
+            Assert.Equal(0, third.ClearedStages);
+            Assert.Equal(0, third.AudioMute);
+            Assert.Equal(0, third.GetSelectCatId());
+            Assert.False(third.HasKey("difficulty"));
         }
     }
 }

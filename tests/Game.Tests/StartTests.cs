@@ -19,6 +19,12 @@ namespace GameTests
             Assert.NotEmpty(GameObject.Find("TouchToStart/Tips").GetComponent<Text>().text);
             Assert.True(PeldaraSDKHelper.hasLogined);
             Assert.True(File.Exists(Path.Combine(dir, "user_data.gd." + PeldaraSDKHelper.UserName)));
+            PlayerData made = Game.instance.playerData;
+            Assert.True(Game.instance.isFirstTime);
+            Assert.Equal(new[] { 4 }, made.ball.Keys);
+            Assert.Equal(4, made.firstBallId);
+            Assert.Equal("ZH", made.settingLanguage);
+            Assert.Equal(2, made.presentBox.Count);
 
             Program.Run("tap 540 960");
             Program.Run("step 200");
@@ -30,6 +36,9 @@ namespace GameTests
 
             TestGame.Restart();
             Assert.Null(EngineHost.LastException);
+            Assert.False(Game.instance.isFirstTime);
+            Assert.Equal(made.guid, Game.instance.playerData.guid);
+            Assert.Equal(1, Game.instance.playerData.playCount);
             Program.Run("tap 540 960");
             Program.Run("step 200");
             Assert.Equal("StageSelectScene", Application.loadedLevelName);

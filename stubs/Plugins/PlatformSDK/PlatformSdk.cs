@@ -116,10 +116,16 @@ namespace Peldara
             Debug.Log("PlatformSdk: recommend ad closed");
         }
 
-        // Billing answers unpaid: SDKCallback.PayResult({"result":"2"}) (cancelled); {"result":"0"} only while TestPays.
+        // Billing answers unpaid: SDKCallback.PayResult({"result":"2"}) (cancelled); {"result":"0"} only while TestPays,
+        // except the remove-ads product, paid through its own receiver PeldaraAndroidSdkObj.PurchaseRemoveAdSuccess.
         public static void Pay(string productId)
         {
             Debug.Log("PlatformSdk: pay " + productId + (TestPays ? ": paid (test)" : ": cancelled (unpaid)"));
+            if (TestPays && productId.EndsWith(".removead"))
+            {
+                NativeBridge.Send("PeldaraAndroidSdkObj", "PurchaseRemoveAdSuccess", null);
+                return;
+            }
             NativeBridge.Send("SDKCallback", "PayResult", TestPays ? "{\"result\":\"0\"}" : "{\"result\":\"2\"}");
         }
 

@@ -1,0 +1,62 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace GameTests
+{
+    // The run's HUD: HP/SP bar, fever gauge, timer and its warning, counters, labels, banners, boss marker.
+    public class HudTests
+    {
+        private static float Fill(string path)
+        {
+            return GameObject.Find("UI/" + path).GetComponent<Image>().fillAmount;
+        }
+
+        [Fact]
+        public void TheHudFollowsTheRun()
+        {
+            Field.FirstGame();
+            Assert.Equal("1", Field.Text("EndlessWaveIndicator/Wave"));
+            Assert.Equal("6/6", Field.Text("EndlessWaveIndicator/Enemy"));
+            int shown = int.Parse(Field.Text("TimeIndicator/CountDown"));
+            Assert.Equal(Mathf.CeilToInt(TimeIndicator.Instance.GetCurrentTime()), shown);
+            Assert.InRange(shown, 50, 59);
+
+            PlayerCtrl.Instance.TakeDamage(10);
+            Assert.Equal(0.8f, Fill("InFieldUI_Canvas/PlayerIndicator/HP_Quantity"), 3);
+            Field.Kill(Field.Enemies()[0]);
+            Assert.Equal("1", Field.Text("ComboIndicator/Text"));
+            Assert.Contains(Field.Labels(), t => t.text == "9999");
+            TestGame.Run("step 70");
+            Assert.True(Fill("InFieldUI_Canvas/PlayerIndicator/SP_Quantity") > 0f);
+            Assert.True(Fill("ScreenUI_Canvas/FeverIndicator/Gauge") > 0f);
+            Assert.Equal("1", Field.Text("CoinIndicator"));
+            Assert.Equal("5/6", Field.Text("EndlessWaveIndicator/Enemy"));
+
+            TimeIndicator.Instance.SetCountDown(12f);
+            TestGame.Run("step 60");
+            Assert.Null(GameObject.Find("UI/ScreenUI_Canvas/WaveIndicator/RedWarning"));
+            TestGame.Run("step 70");
+            Assert.NotNull(GameObject.Find("UI/ScreenUI_Canvas/WaveIndicator/RedWarning"));
+            Assert.Equal("10", Field.Text("TimeIndicator/CountDown"));
+        }
+
+        // A run started at the boss wave: its banner and 90 s, then one marker over the boss's bar.
+        [Fact]
+        public void ABossWaveShowsItsBannerAndOneBossMarker()
+        {
+            TestGame.Start();
+            TestGame.Run("tap 540 960", "step 200", "tap 540 960");
+            Game.instance.jumpLevel[0] = 10;
+            TestGame.Run("press Comic/SkipButton", "step 200");
+            Assert.Equal("10", Field.Text("WaveIndicator/BossWave/Text"));
+            Assert.Equal("90", Field.Text("TimeIndicator/CountDown"));
+            TestGame.Run("step 150");
+            Assert.Null(GameObject.Find("UI/ScreenUI_Canvas/WaveIndicator/BossWave"));
+            BossIndicator marker = Object.FindObjectsOfType<BossIndicator>().Single(b => b.gameObject.activeInHierarchy);
+            EnemyBase boss = Field.Enemies().Single(e => e.id == 999);
+            Assert.Equal(marker.follow.position, boss.transform.position + new Vector3(0f, 0f, 6f));
+        }
+    }
+}

@@ -1,0 +1,187 @@
+using System;
+using System.Net.Http;
+using Soomla.Store;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace GameTests
+{
+    // The online services: the leaderboard on the game server stand-in, ads for rewards, share, rate.
+    public class OnlineTests
+    {
+        private const string Board = "GameUI/Canvas/PanelLeaderboard/ScrollRect/Content/Page1/";
+        private static readonly HttpClient http = new HttpClient();
+
+        private static string Post(string method, string form)
+        {
+            StringContent body = new StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
+            return http.PostAsync(TestGame.Server() + method, body).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        private static void HomeWithServer(string url)
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+            try
+            {
+                AchievementTests.Home();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+            }
+        }
+
+        // A run given up at wave 1 posts its score; the ranking opened at home lists the posted scores in
+        // order, with the player's own rank.
+        [Fact]
+        public void ARunsScoreReachesTheServerAndTheRankingShowsIt()
+        {
+            HomeWithServer(TestGame.Server());
+            string me = PeldaraSDKHelper.UserInfo.gameRoleID;
+            Post("cubecatsubmitscore", "openId=rival-" + me + "&name=Rival&gender=man&maxScore=99999");
+            TestGame.Run("press GameUI/Canvas/Footer/Stage", "step 60", "press Canvas_top/WaveMap/ButtonBase/OK", "step 300",
+                "press UI/ScreenUI_Canvas/Pause/Pause", "step 5", "press UI/ScreenUI_Canvas/Panel_pause/Black/Exit", "step 5",
+                "press UI/ScreenUI_Canvas/Panel_exit_confirm/Ok");
+            Assert.True(TestGame.StepUntil(() => PlayerPrefs.GetInt("SubmittedScore_normal_" + me, 0) == 1));
+            TestGame.Run("step 300");
+            Assert.Equal("ResultScene", Application.loadedLevelName);
+
+            TestGame.Goto("StageSelectScene");
+            TestGame.Run("press GameUI/Canvas/Panel_home/Menu", "step 30", "press GameUI/Canvas/Panel_home/Menu/Ranking");
+            Assert.True(TestGame.StepUntil(() => TestGame.Text(Board + "SelfObject/SelfRank") != "-"));
+            EngineHost.Step(10);
+            Assert.Equal("Rival", TestGame.Text(Board + "Grid/Rank1/Name"));
+            Assert.Equal("99999", TestGame.Text(Board + "Grid/Rank1/Score"));
+            int mine = Array.FindIndex(PanelLeaderboard.instance.listRank1, r => r.Find("Name").GetComponent<Text>().text == "Guest"
+                && r.Find("Score").GetComponent<Text>().text == "1");
+            Assert.True(mine > 0);
+            Assert.Equal((mine + 1).ToString(), TestGame.Text(Board + "SelfObject/SelfRank"));
+            Assert.Equal("1", TestGame.Text(Board + "SelfObject/SelfScore"));
+            Assert.Equal("Guest", TestGame.Text("GameUI/Canvas/PanelLeaderboard/ScrollRect/Content/Tabs/Name"));
+            Assert.Null(EngineHost.LastException);
+        }
+
+        // Nothing listens: the score is not marked as sent (it goes again next time), the ranking keeps
+        // its "-" placeholders, and nothing throws.
+        [Fact]
+        public void WithTheServerDownTheRankingShowsItsPlaceholders()
+        {
+            HomeWithServer("http://127.0.0.1:" + TestGame.FreePort() + "/");
+            string me = PeldaraSDKHelper.UserInfo.gameRoleID;
+            bool answered = false;
+            RemoteRequestCubecat.Instance.SubmitScore(me, 0, "Guest", "man", 5, "", "", "normal",
+                (result, response) => answered = result == RemoteRequest.ResultCode.Fail && response == null);
+            Assert.True(TestGame.StepUntil(() => answered));
+
+            TestGame.Run("press GameUI/Canvas/Panel_home/Menu", "step 30", "press GameUI/Canvas/Panel_home/Menu/Ranking", "step 120");
+            Assert.Equal("-", TestGame.Text(Board + "SelfObject/SelfRank"));
+            Assert.Equal("-", TestGame.Text(Board + "SelfObject/SelfScore"));
+            Assert.Equal("", TestGame.Text(Board + "Grid/Rank1/Name"));
+            Assert.Null(EngineHost.LastException);
+        }
+
+        // The free-coin ad plays to its end: the coins the config names are given and the time is stamped;
+        // a second one inside the interval gives nothing. With no stamina, the stamina ad gives one.
+        [Fact]
+        public void RewardedAdsGiveTheirRewardAndStampTheTime()
+        {
+            AchievementTests.Home();
+            int coins = StoreInventory.GetItemBalance("currency_coin");
+            int amount = Config.Instance.GetAdFreeCoinAmount(Game.instance.GetHighestRecord());
+            TestGame.Run("press GameUI/Canvas/Panel_home/FreeCoin", "step 5");
+            Assert.Equal("+" + amount + "金币", TestGame.Text("Canvas_top/Panel_ToWatchAd/CoinText"));
+            TestGame.Run("press Canvas_top/Panel_ToWatchAd/OK", "step 5");
+            Assert.True(amount > 0);
+            Assert.Equal(coins + amount, StoreInventory.GetItemBalance("currency_coin"));
+            Assert.InRange(Common.GetCurrentTime() - Game.instance.playerData.freeCoinAdsGotTimestamp, 0, 5);
+            HomeAdScript.instance.GetFreeCoinAds();
+            EngineHost.Step(5);
+            Assert.Equal(coins + amount, StoreInventory.GetItemBalance("currency_coin"));
+
+            StoreInventory.TakeItem("good_stamina", StoreInventory.GetItemBalance("good_stamina"));
+            TestGame.Run("press GameUI/Canvas/Footer/Stage", "step 5",
+                "press Persistence/Canvas/DialogIndicator/DialogBg/ScrollPanel/DialogText4/AdBtn", "step 5",
+                "call Persistence/Canvas/DialogIndicator DialogCloseCallBack", "step 5");
+            Assert.Equal(1, StoreInventory.GetItemBalance("good_stamina"));
+            Assert.InRange(Common.GetCurrentTime() - Game.instance.playerData.freeStaminaAdsGotTimestamp, 0, 5);
+        }
+
+        // Pausing a run shows the interstitial, then the offer to remove ads (billing answers unpaid).
+        [Fact]
+        public void PausingARunShowsTheInterstitial()
+        {
+            AchievementTests.Home();
+            TestGame.Run("press GameUI/Canvas/Footer/Stage", "step 60", "press Canvas_top/WaveMap/ButtonBase/OK", "step 300",
+                "press UI/ScreenUI_Canvas/Pause/Pause", "step 5");
+            Assert.Equal("是否花费6元购买去除广告？", TestGame.Text("Persistence/Canvas/DialogIndicator/DialogBg/ScrollPanel/DialogText"));
+            Assert.False(Game.instance.HasBuyRemoveAd);
+        }
+
+        // A share goes to the stand-in, which answers success: the panel's callback shows the success
+        // dialog; the Tencent share's processing cover is taken down by it.
+        [Fact]
+        public void AShareSucceedsAndItsCallbackRuns()
+        {
+            AchievementTests.Home();
+            TestGame.Run("press GameUI/Canvas/Panel_home/Menu", "step 30", "press GameUI/Canvas/Panel_home/Menu/Share", "step 5",
+                "press GameUI/Canvas/PanelShare/QQ", "step 5");
+            Assert.Equal(LocalizationManager.dictionary["share_success"], TestGame.Text("Persistence/Canvas/DialogIndicator/DialogBg/ScrollPanel/DialogText"));
+            GameObject.Find("GameUI/Canvas/PanelShare/TencentT").GetComponent<Button>().onClick.Invoke();
+            Assert.NotNull(GameObject.Find("Canvas_top/Panel_process"));
+            EngineHost.Step(5);
+            Assert.Null(GameObject.Find("Canvas_top/Panel_process"));
+        }
+
+        // The prompt is due only when every condition holds; its answer is kept in rateFlag, after which
+        // it is never due again.
+        [Fact]
+        public void TheRatePromptIsDueByItsConditionsAndKeepsTheAnswer()
+        {
+            AchievementTests.Home();
+            PlayerData data = Game.instance.playerData;
+            Assert.False(RateScript.instance.CanShowRatePanel());
+            data.freeCoinCount = 2;
+            data.playCount = 4;
+            data.stageUnlocked[data.catId] = 11;
+            data.tutorialDone[(int)Common.Tutorial.UnlockFirstCat] = true;
+            data.tutorialDone[(int)Common.Tutorial.UnlockSecondCat] = true;
+            Assert.True(RateScript.instance.CanShowRatePanel());
+            data.playCount = 3;
+            Assert.False(RateScript.instance.CanShowRatePanel());
+            data.playCount = 4;
+
+            TestGame.Run("call GameUI/Canvas ActiveRatePanel", "press GameUI/Canvas/Panel_rate/Yes", "step 30");
+            Assert.Equal(1, data.rateFlag);
+            Assert.False(RateScript.instance.CanShowRatePanel());
+            TestGame.Restart();
+            Assert.Equal(1, Game.instance.playerData.rateFlag);
+        }
+
+        // The share picture: each comic panel is read from its camera's render texture, and the final
+        // image from the share camera's own one is written to share.png and shown.
+        [Fact]
+        public void TheSharePictureIsMadeFromTheRenderTextures()
+        {
+            Play.FirstGame();
+            TestGame.Run("press UI/ScreenUI_Canvas/Pause/Pause", "press DialogIndicator/DialogBg/ButtonNo", "call DialogIndicator DialogCloseCallBack");
+            Play.Retire();
+            TestGame.Run("call ShareScene TakeScreenShotCoroutine", "step 300");
+            ShareSceneController share = GameObject.Find("ShareScene").GetComponent<ShareSceneController>();
+            RawImage[] comics = { share.comic1, share.comic2, share.comic3, share.comic4 };
+            for (int i = 0; i < 4; i++)
+            {
+                RenderTexture rt = GameObject.Find("ShareScene/Camera" + (i + 1)).GetComponent<Camera>().targetTexture;
+                Assert.Equal(rt.width, comics[i].texture.width);
+                Assert.Equal(rt.height, comics[i].texture.height);
+            }
+            RenderTexture final = share.shareCamera.targetTexture;
+            Assert.NotNull(final);
+            Assert.Equal(1080, final.width);
+            Assert.Equal(1917, final.height);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "share.png")));
+            Assert.Equal(1080, share.shareImg.sprite.texture.width);
+            Assert.Null(EngineHost.LastException);
+        }
+    }
+}
