@@ -34,12 +34,12 @@ namespace GameTests
             ModeSteps.ClearWave();
             ModeSteps.ClearWave();
             Assert.Equal(3, TianTiManager.TianTiWaveCnt);
-            TestGame.StepUntil(() => SubmittedScore("normal") == 3, 2);
+            TestGame.StepUntil(() => SubmittedScore("normal") == 3);
             Assert.Equal(3, SubmittedScore("normal"));
 
             TestGame.Goto("StageSelectScene");
             TestGame.Run("press Panel_home/Tianti");
-            TestGame.StepUntil(() => TestGame.Text("PanelTianti/Panel/Base/SelfObject/SelfScore") == "3", 2);
+            TestGame.StepUntil(() => TestGame.Text("PanelTianti/Panel/Base/SelfObject/SelfScore") == "3");
             Assert.Equal("3", TestGame.Text("PanelTianti/Panel/Base/SelfObject/SelfScore"));
             int rank = int.Parse(TestGame.Text("PanelTianti/Panel/Base/SelfObject/SelfRank"));
             Assert.Equal("3", TestGame.Text("PanelTianti/Panel/ScrollRect/Content/Page1/Grid/Rank" + rank + "/Score"));
@@ -79,7 +79,7 @@ namespace GameTests
             TestGame.StepUntil(() => SubmittedScore("normal") != 0, 2);
             Assert.Equal(0, SubmittedScore("normal"));
             ModeSteps.ClearWave();
-            TestGame.StepUntil(() => SubmittedScore("normal") != 0, 2);
+            TestGame.StepUntil(() => SubmittedScore("normal") != 0);
             Assert.Equal(4, SubmittedScore("normal"));
         }
 

@@ -28,6 +28,10 @@ namespace GameTests
                 Play.FirstGame();
                 TestGame.StepUntil(() => Uploaded(uploads, "event").Length > 0);
                 Assert.All(Uploaded(uploads, "event"), l => Assert.StartsWith("1.0.6\t", l));
+                // The comic's upload may still travel; the next lines are written once it has landed (a
+                // landing upload deletes the local file with what was written meanwhile) and in a later
+                // second (uploads are named by the second).
+                TestGame.StepUntil(() => false, 1.5);
 
                 TestGame.Run("press UI/ScreenUI_Canvas/Pause/Pause");
                 Play.Retire();
