@@ -32,6 +32,11 @@ public class HomeManager : MonoBehaviour
         bestWaveText.text = Game.instance.playerData.stageCleared[Game.instance.playerData.catId].ToString();
         UpdateCatBallIndicators();
         ShowUnlockTutorial();
+        // The store rating prompt is offered on the home screen once its conditions hold.
+        if (RateScript.instance != null && RateScript.instance.CanShowRatePanel())
+        {
+            RateScript.instance.ShowPanel();
+        }
     }
 
     public void UpdateCatBallIndicators()

@@ -133,23 +133,25 @@ namespace GameTests
             Assert.Null(GameObject.Find("Canvas_top/Panel_process"));
         }
 
-        // The prompt is due only when every condition holds; its answer is kept in rateFlag, after which
-        // it is never due again.
+        // The prompt shows at home only when every condition holds; its answer is kept in rateFlag, after
+        // which it is never due again.
         [Fact]
-        public void TheRatePromptIsDueByItsConditionsAndKeepsTheAnswer()
+        public void TheRatePromptShowsWhenItsConditionsHoldAndKeepsTheAnswer()
         {
             AchievementTests.Home();
             PlayerData data = Game.instance.playerData;
+            Animator canvas = GameObject.Find("GameUI/Canvas").GetComponent<Animator>();
             Assert.False(RateScript.instance.CanShowRatePanel());
             data.freeCoinCount = 2;
-            data.playCount = 4;
+            data.playCount = 3;
             data.stageUnlocked[data.catId] = 11;
             data.tutorialDone[(int)Common.Tutorial.UnlockFirstCat] = true;
             data.tutorialDone[(int)Common.Tutorial.UnlockSecondCat] = true;
-            Assert.True(RateScript.instance.CanShowRatePanel());
-            data.playCount = 3;
-            Assert.False(RateScript.instance.CanShowRatePanel());
+            TestGame.Run("press GameUI/Canvas/Footer/Powerup", "press GameUI/Canvas/Footer/Home");
+            Assert.False(canvas.GetBool("Trigger_show_rate"));
             data.playCount = 4;
+            TestGame.Run("press GameUI/Canvas/Footer/Powerup", "press GameUI/Canvas/Footer/Home");
+            Assert.True(canvas.GetBool("Trigger_show_rate"));
 
             TestGame.Run("call GameUI/Canvas ActiveRatePanel", "press GameUI/Canvas/Panel_rate/Yes", "step 30");
             Assert.Equal(1, data.rateFlag);
