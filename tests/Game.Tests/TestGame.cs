@@ -129,9 +129,11 @@ namespace GameTests
         }
 
         // What a new process starts without: the last run's loading target, its SDK sign-in (else the
-        // title signs in with its user id at once) and its Game's store listeners.
+        // title signs in with its user id at once) and its Game's store listeners. The random numbers
+        // start from one seed, so that a test plays the same each time.
         private static void NewProcess()
         {
+            UnityEngine.Random.InitState(1);
             PanelLoading.sceneToLoad = "TitleScene";
             PeldaraSDKHelper.hasLogined = false;
             PeldaraSDKHelper.UserInfo = null;
