@@ -59,14 +59,6 @@ public class AudioManager : MonoBehaviour
         {
             get { return delayLeft <= 0f; }
         }
-
-        /// <summary>
-        /// 0..1 while fading in, else 1.
-        /// </summary>
-        public float FadeFactor
-        {
-            get { return fadeTime > 0f ? 1f - fadeLeft / fadeTime : 1f; }
-        }
     }
 
     public bool bgmMuted;
@@ -78,51 +70,6 @@ public class AudioManager : MonoBehaviour
     private Dictionary<int, Track> sfxChannels = new Dictionary<int, Track>();
     private Dictionary<string, AudioClip> clipCache = new Dictionary<string, AudioClip>();
     private int nextChannelId = 1;
-
-    public string CurrentBgm
-    {
-        get { return bgm != null ? bgm.name : null; }
-    }
-
-    public string CurrentSpecialBgm
-    {
-        get { return specialBgm != null ? specialBgm.name : null; }
-    }
-
-    /// <summary>
-    /// The name of the music track that is heard now, or null.
-    /// </summary>
-    public string AudibleBgm
-    {
-        get
-        {
-            if (bgmMuted || bgmPaused)
-            {
-                return null;
-            }
-            if (bgm != null && bgm.audible && bgm.IsPlaying)
-            {
-                return bgm.name;
-            }
-            if (specialBgm != null && specialBgm.audible && specialBgm.IsPlaying)
-            {
-                return specialBgm.name;
-            }
-            return null;
-        }
-    }
-
-    public bool IsSfxPlaying(string name)
-    {
-        foreach (Track t in sfxChannels.Values)
-        {
-            if (t.name == name && t.IsPlaying)
-            {
-                return true;
-            }
-        }
-        return false;
-    }
 
     void Awake()
     {
@@ -401,19 +348,6 @@ public class AudioManager : MonoBehaviour
                 specialBgm.time = 0f;
             }
         }
-    }
-
-    /// <summary>
-    /// Volume heard now for the normal (false) or fever (true) track.
-    /// </summary>
-    public float GetBgmVolume(bool special)
-    {
-        Track t = special ? specialBgm : bgm;
-        if (t == null || !t.audible || !t.IsPlaying || bgmMuted || bgmPaused)
-        {
-            return 0f;
-        }
-        return t.volume * t.FadeFactor;
     }
 
     private void OnFeverStart()

@@ -71,11 +71,6 @@ public class MainGameCtrl : BaseCtrl
 		{
 			Game.instance.mainCtrl = this;
 		}
-		tranReference = MarkerOrDefault(tranReference, "Reference", new Vector3(0f, 6f, -20f));
-		tranBackWall = MarkerOrDefault(tranBackWall, "BackWall", new Vector3(0f, 6f, 90f));
-		tranRightWall = MarkerOrDefault(tranRightWall, "RightWall", new Vector3(30f, 6f, 0f));
-		transOutOfBoundPos = MarkerOrDefault(transOutOfBoundPos, "OutOfBound", new Vector3(0f, 6f, -60f));
-		transStartPos = MarkerOrDefault(transStartPos, "StartPos", new Vector3(0f, 6f, -30f));
 	}
 
 	void Start()
@@ -251,17 +246,5 @@ public class MainGameCtrl : BaseCtrl
 	private bool IsOverUI()
 	{
 		return EventSystem.current != null && EventSystem.current.IsPointerOverGameObject(-1);
-	}
-
-	private Transform MarkerOrDefault(Transform marker, string markerName, Vector3 pos)
-	{
-		if (marker != null)
-		{
-			return marker;
-		}
-		Transform t = new GameObject(markerName).transform;
-		t.position = pos;
-		t.SetParent(transform, true);
-		return t;
 	}
 }

@@ -79,12 +79,12 @@ public class TouchToStartLabelController : MonoBehaviour
 
     public void ShowTipsLoginSuccess()
     {
-        tips.text = GetText("login_success_tips", "登录成功");
+        tips.text = LocalizationManager.dictionary["login_success_tips"];
     }
 
     public void ShowTipsLoginFailed()
     {
-        tips.text = GetText("login_failed_tips", "登录失败，使用本机数据游戏");
+        tips.text = LocalizationManager.dictionary["login_failed_tips"];
     }
 
     /// <summary>
@@ -121,11 +121,5 @@ public class TouchToStartLabelController : MonoBehaviour
         }
         EnableTouchScreen();
         CanClick = true;
-    }
-
-    private static string GetText(string key, string fallback)
-    {
-        string text;
-        return LocalizationManager.dictionary.TryGetValue(key, out text) ? text : fallback;
     }
 }

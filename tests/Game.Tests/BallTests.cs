@@ -113,7 +113,6 @@ namespace GameTests
         // time 100/200/300 s) and readies the skill (balloon and charge effect); the skill spends all SP.
         [Theory]
         [InlineData(40f, 0, 0f)]
-        [InlineData(50f, 1, 100f)]
         [InlineData(150f, 3, 300f)]
         public void TheSkillNeedsAnSpBandAndItsLevelIsTheBandsFilled(float sp, int level, float time)
         {

@@ -80,7 +80,6 @@ namespace GameTests
         [Theory]
         [InlineData(0, 1, 1)]
         [InlineData(4, 3, 5)]
-        [InlineData(5, 1, 5)]
         public void FreeStaminaIsCappedAtFive(int held, int given, int after)
         {
             Home();

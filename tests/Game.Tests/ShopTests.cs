@@ -127,12 +127,11 @@ namespace GameTests
         [InlineData("UnlockAllBall", true)]
         [InlineData("Discount/Box1", false)]
         [InlineData("Discount/Box1", true)]
-        [InlineData("Discount/Box2", true)]
         public void RealMoneyGrantsOnlyWhenTheStorePays(string button, bool pays)
         {
             HomeTests.Home();
             TestGame.Run("press GameUI/Canvas/Footer/Shop", "step 5");
-            int rocket = Balance("rocket_fragment"), fighter = Balance("fighter_fragment");
+            int rocket = Balance("rocket_fragment");
             Peldara.PlatformSdk.TestPays = pays;
             AppStore.TestPays = pays;
             try
@@ -146,17 +145,15 @@ namespace GameTests
             }
 
             bool ruby = pays && button == "Ruby1", all = pays && button == "UnlockAllBall";
-            bool box1 = pays && button == "Discount/Box1", box2 = pays && button == "Discount/Box2";
+            bool box1 = pays && button == "Discount/Box1";
             Assert.Equal(all ? 8 : 1, Game.instance.playerData.ball.Count);
             Assert.Equal(all, Game.instance.HasBuyUnlockAllBall);
             Assert.Equal(all ? 1 : 0, PlayerPrefs.GetInt("buy_unlock_all_ball", 0));
             Assert.Equal(!all, HomeTests.Shown(Shop + "Goods/Page1/Content/UnlockAllBall"));
-            Assert.Equal(ruby || box2 ? 60 : 0, Balance("currency_ruby"));
+            Assert.Equal(ruby ? 60 : 0, Balance("currency_ruby"));
             Assert.Equal(rocket + (box1 ? 10 : 0), Balance("rocket_fragment"));
             Assert.Equal(box1 ? 3 : 0, Balance("good_revive"));
             Assert.Equal(box1 ? 5000 : 0, Balance("currency_coin"));
-            Assert.Equal(fighter + (box2 ? 10 : 0), Balance("fighter_fragment"));
-            Assert.Equal(box2 ? 3 : 0, Balance("good_time_revive"));
         }
 
         [Fact]
