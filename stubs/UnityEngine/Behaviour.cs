@@ -20,6 +20,10 @@ namespace UnityEngine
                 {
                     Runtime.EnabledChanged(mb);
                 }
+                else if (this is Animator && !value)
+                {
+                    ((Animator)this).ResetState();
+                }
             }
         }
 

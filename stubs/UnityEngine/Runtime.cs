@@ -23,6 +23,7 @@ namespace UnityEngine
         [ThreadStatic] private static int buildingAsset;
         private static readonly List<GameObject> roots = new List<GameObject>();
         private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        private static readonly List<Animator> animators = new List<Animator>();
         private static readonly List<Object> destroyQueue = new List<Object>();
         private static readonly List<DelayedDestroy> delayedDestroys = new List<DelayedDestroy>();
         private static readonly List<InvokeCall> invokes = new List<InvokeCall>();
@@ -134,6 +135,7 @@ namespace UnityEngine
                 t.gameObject.isAsset = true;
             }
             behaviours.RemoveAll(b => b.gameObject.isAsset);
+            animators.RemoveAll(a => a.gameObject.isAsset);
             return go;
         }
 
@@ -148,6 +150,7 @@ namespace UnityEngine
             {
                 behaviours.Add(mb);
             }
+            animators.AddRange(root.GetComponentsInChildren<Animator>(true));
             if (root.transform.parent == null)
             {
                 AddRoot(root);
@@ -162,6 +165,10 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
+            if (c is Animator && !c.gameObject.isAsset)
+            {
+                animators.Add((Animator)c);
+            }
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb == null || c.gameObject.isAsset)
             {
@@ -246,6 +253,10 @@ namespace UnityEngine
             foreach (Component c in go.components.ToArray())
             {
                 MonoBehaviour mb = c as MonoBehaviour;
+                if (c is Animator)
+                {
+                    ((Animator)c).ResetState();
+                }
                 if (mb != null && !mb.destroyed)
                 {
                     Disable(mb);
@@ -537,6 +548,11 @@ namespace UnityEngine
             CallAll("Update");
             RunInvokes();
             Coroutine.Run(false);
+            animators.RemoveAll(a => a.destroyed);
+            foreach (Animator a in animators.ToArray())
+            {
+                a.Tick();
+            }
             CallAll("LateUpdate");
             Coroutine.Run(true);
             ProcessDestroys();
@@ -585,6 +601,7 @@ namespace UnityEngine
             }
             roots.Clear();
             behaviours.Clear();
+            animators.Clear();
             destroyQueue.Clear();
             delayedDestroys.Clear();
             invokes.Clear();
