@@ -196,7 +196,12 @@ namespace Example
             Kit.Button(screen, "Pause/Restart/button", ui, "OnUnpauseButtonPressedNew");
             Kit.Path(screen, "Pause/Restart").SetActive(false);
 
-            Kit.Add<Animator>(screen, "Panel_pause");
+            // The pause panel's clips run in unscaled time, as the run is frozen: TriggerOff counts 3, 2, 1 and unpauses.
+            Kit.Animator(screen, "Panel_pause", new RuntimeAnimatorController().AddState("Idle")
+                .AddState("On", Kit.Clip(0.3f))
+                .AddState("Off", Kit.Clip(3f, Kit.Event(0f, "SetCountDown", 3), Kit.Event(1f, "SetCountDown", 2),
+                    Kit.Event(2f, "SetCountDown", 1), Kit.Event(3f, "Unpause")))
+                .AddTransition("TriggerOn", "On").AddTransition("TriggerOff", "Off"), AnimatorUpdateMode.UnscaledTime);
             PauseScript pause = Kit.Add<PauseScript>(screen, "Panel_pause");
             pause.countDownColor = new[] { Color.green, Color.yellow, Color.red };
             Kit.Text(screen, "Panel_pause/Black/CountDown");
@@ -204,7 +209,10 @@ namespace Example
             Kit.Button(screen, "Panel_pause/Black/Exit", pause, "OnExitPressed");
             Kit.Button(screen, "Panel_pause/Black/Home", ui, "gotoStageSelectScene");
 
-            Kit.Add<Animator>(screen, "Panel_exit_confirm");
+            // Its hide clip ends with the panel made inactive.
+            Kit.Animator(screen, "Panel_exit_confirm", new RuntimeAnimatorController().AddState("Idle")
+                .AddState("Show", Kit.Clip(0.3f)).AddState("Hide", Kit.Clip(0.3f).Active("", 0.3f, false))
+                .AddTransition("TriggerShow", "Show").AddTransition("TriggerHide", "Hide"), AnimatorUpdateMode.UnscaledTime);
             Kit.Text(screen, "Panel_exit_confirm/Desc");
             Kit.Button(screen, "Panel_exit_confirm/Ok", ui, "Retire");
             Kit.Text(screen, "Panel_exit_confirm/Ok/Text");

@@ -68,6 +68,39 @@ namespace Example
             return b;
         }
 
+        // The Animator at path, playing controller (its states and transitions laid out with AddState and AddTransition).
+        public static Animator Animator(Transform root, string path, RuntimeAnimatorController controller, AnimatorUpdateMode mode = AnimatorUpdateMode.Normal)
+        {
+            Animator a = Add<Animator>(root, path);
+            a.runtimeAnimatorController = controller;
+            a.updateMode = mode;
+            return a;
+        }
+
+        // A clip of that length (seconds) that sends these events.
+        public static AnimationClip Clip(float length, params AnimationEvent[] events)
+        {
+            AnimationClip clip = new AnimationClip { length = length };
+            foreach (AnimationEvent e in events)
+            {
+                clip.AddEvent(e);
+            }
+            return clip;
+        }
+
+        // An animation event: the method called by name at time, with its int parameter if it takes one.
+        public static AnimationEvent Event(float time, string function, int parameter = 0)
+        {
+            return new AnimationEvent { time = time, functionName = function, intParameter = parameter };
+        }
+
+        // The clip's Is Active key: at time it sets the object at path under the animator's ("" for its own) active or not.
+        public static AnimationClip Active(this AnimationClip clip, string path, float time, bool active)
+        {
+            clip.SetCurve(path, typeof(GameObject), "m_IsActive", new AnimationCurve(new Keyframe(time, active ? 1f : 0f)));
+            return clip;
+        }
+
         // An inspector field (public or private) set by name.
         public static void Set(object target, string field, object value)
         {

@@ -57,12 +57,21 @@ namespace Example
             return root;
         }
 
+        // The dialogs' controller: TriggerShow brings a dialog in; TriggerHide takes it out, and the end of that clip
+        // runs DialogCloseCallBack. A dialog pauses the game, so it runs in unscaled time.
+        public static RuntimeAnimatorController DialogController()
+        {
+            return new RuntimeAnimatorController().AddState("Idle").AddState("Show", Kit.Clip(0.3f))
+                .AddState("Hide", Kit.Clip(0.3f, Kit.Event(0.3f, "DialogCloseCallBack")))
+                .AddTransition("TriggerShow", "Show").AddTransition("TriggerHide", "Hide");
+        }
+
         // DialogIndicator and MDialog look up the same children; only the reward slots differ.
         private static void Dialog<T>(Transform parent, string name, string[] rewardTexts, string[] rewardImages) where T : MonoBehaviour
         {
             Transform d = Kit.UI(name, parent).transform;
             T dialog = d.gameObject.AddComponent<T>();
-            d.gameObject.AddComponent<Animator>();
+            Kit.Animator(d, "", DialogController(), AnimatorUpdateMode.UnscaledTime);
             Kit.Add<Image>(d, "DialogFade");
             Kit.Text(d, "DialogBg/TitleText");
             Kit.Add<Image>(d, "DialogBg/DialogFooter1");
@@ -72,7 +81,8 @@ namespace Example
             Kit.Text(d, "DialogBg/ScrollPanel/DialogText2/Line1");
             Kit.Text(d, "DialogBg/ScrollPanel/DialogText2/Line2");
             Kit.Text(d, "DialogBg/ScrollPanel/DialogText2/Line3");
-            Kit.Add<Animator>(d, "DialogBg/ScrollPanel/DialogText3");
+            Kit.Animator(d, "DialogBg/ScrollPanel/DialogText3", new RuntimeAnimatorController().AddState("Idle")
+                .AddState("rewardMove", Kit.Clip(0.5f)).AddTransition("Trigger_Start", "rewardMove").AddTransition("Trigger_End", "Idle"));
             foreach (string t in rewardTexts)
             {
                 Kit.Text(d, "DialogBg/ScrollPanel/DialogText3/" + t);

@@ -23,7 +23,7 @@ namespace Example
             Kit.Add<ProcessingPanel>(canvas, "Panel_process");
 
             LoginFailedDialog failed = Kit.Add<LoginFailedDialog>(canvas, "LoginFailedDialog");
-            failed.gameObject.AddComponent<Animator>();
+            Kit.Animator(canvas, "LoginFailedDialog", PersistencePrefab.DialogController(), AnimatorUpdateMode.UnscaledTime);
             Kit.Text(canvas, "LoginFailedDialog/DialogBg/TitleText");
             Kit.Text(canvas, "LoginFailedDialog/DialogBg/ScrollPanel/DialogText");
             Kit.Button(canvas, "LoginFailedDialog/DialogBg/ButtonRetry", failed, "TryLoginAgain");

@@ -1,5 +1,6 @@
 // Engine stand-in: UnityEngine.Animator (parameters, the states and transitions of its controller, and each state's clip
-// played for its length, sending the clip's events by name to the components of its object; nothing is animated).
+// played for its length, sending the clip's events by name to the components of its object and setting what its Is Active
+// curves set; nothing else is animated).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -31,7 +32,7 @@ namespace UnityEngine
         private float m_Speed = 1f;
         private bool m_Entered;
         private RuntimeAnimatorController.State m_Current;
-        private AnimationEvent[] m_Events = new AnimationEvent[0];
+        private AnimationClip.Cue[] m_Events = new AnimationClip.Cue[0];
         private int m_NextEvent;
         private int m_Entries;
 
@@ -137,7 +138,7 @@ namespace UnityEngine
             m_Floats.Clear();
             m_Entered = false;
             m_Current = null;
-            m_Events = new AnimationEvent[0];
+            m_Events = new AnimationClip.Cue[0];
             m_State = "Base Layer.Idle";
             m_StateTime = 0f;
             m_Entries++;
@@ -150,7 +151,7 @@ namespace UnityEngine
             m_State = "Base Layer." + state;
             m_Current = m_Controller != null ? m_Controller.Find(state) : null;
             AnimationClip clip = m_Current != null ? m_Current.clip : null;
-            m_Events = clip != null ? clip.events : new AnimationEvent[0];
+            m_Events = clip != null ? clip.cues : new AnimationClip.Cue[0];
             m_StateTime = clip != null ? normalizedTime * clip.length : normalizedTime;
             m_NextEvent = 0;
             while (m_NextEvent < m_Events.Length && m_Events[m_NextEvent].time < m_StateTime)
@@ -182,7 +183,19 @@ namespace UnityEngine
             int entry = m_Entries;
             while (m_NextEvent < m_Events.Length && m_Events[m_NextEvent].time <= m_StateTime)
             {
-                Fire(m_Events[m_NextEvent++]);
+                AnimationClip.Cue cue = m_Events[m_NextEvent++];
+                if (cue.evt != null)
+                {
+                    Fire(cue.evt);
+                }
+                else
+                {
+                    Transform target = cue.path == "" ? transform : transform.Find(cue.path);
+                    if (target != null)
+                    {
+                        target.gameObject.SetActive(cue.active);
+                    }
+                }
                 if (entry != m_Entries || !isActiveAndEnabled)
                 {
                     return;

@@ -54,7 +54,7 @@ namespace GameTests
             TestGame.Run("press " + row, "step 5");
             Assert.Equal(stamina + 3, StoreInventory.GetItemBalance("good_stamina"));
             Assert.Equal(Loc("achievement_got"), TestGame.Text(row + "/GetText"));
-            TestGame.Run("call Persistence/Canvas/DialogIndicator DialogCloseCallBack", "press " + row, "step 5");
+            TestGame.Run("step 30", "press " + row, "step 5");
             Assert.Equal(stamina + 3, StoreInventory.GetItemBalance("good_stamina"));
             Assert.Null(EngineHost.LastException);
         }

@@ -62,7 +62,7 @@ namespace GameTests
             StoreInventory.TakeItem("good_stamina", 5);
             TestGame.Run(Footer + "Stage", "step 5", "press " + Dialog + "ScrollPanel/DialogText4/AdBtn");
             Assert.Equal(0, Game.instance.getRealStamina());
-            TestGame.Run("call DialogIndicator DialogCloseCallBack", "step 60");
+            TestGame.Run("step 90");
             Assert.Equal(1, Game.instance.getRealStamina());
             Assert.Equal("1", TestGame.Text("GameUI/Canvas/Header/StaminaText"));
             Assert.InRange(Common.GetCurrentTime() - Game.instance.playerData.freeStaminaAdsGotTimestamp, 0, 5);
@@ -71,7 +71,7 @@ namespace GameTests
             StoreInventory.TakeItem("good_stamina", 1);
             TestGame.Run(Footer + "Stage", "step 5");
             Assert.False(GameObject.Find(Dialog + "ScrollPanel/DialogText4/AdBtn").GetComponent<Button>().interactable);
-            TestGame.Run("press " + Dialog + "ScrollPanel/DialogText4/ShopBtn", "call DialogIndicator DialogCloseCallBack", "step 5");
+            TestGame.Run("press " + Dialog + "ScrollPanel/DialogText4/ShopBtn", "step 35");
             Assert.True(Shown("GameUI/Canvas/Panel_shop/Goods/Page2"));
             Assert.Equal(0f, GameObject.Find("GameUI/Canvas/Panel_shop/Goods/Page2/Content").GetComponent<RectTransform>().anchoredPosition.y);
             Assert.Equal(0, Game.instance.getRealStamina());
@@ -129,7 +129,7 @@ namespace GameTests
             Assert.Null(got);
             Assert.True(Shown(dialog));
 
-            TestGame.Run("call " + dialog + " DialogCloseCallBack");
+            TestGame.Run("step 30");
             Assert.Equal(expected, got);
             Assert.False(Shown(dialog));
             Assert.Equal(1f, Time.timeScale);
@@ -145,9 +145,9 @@ namespace GameTests
             TestGame.Run(Footer + "Powerup", Footer + "Home");
 
             Assert.StartsWith("First\n", TestGame.Text(Dialog + "ScrollPanel/DialogText"));
-            TestGame.Run("press " + Dialog + "ButtonOk", "call DialogIndicator DialogCloseCallBack");
+            TestGame.Run("press " + Dialog + "ButtonOk", "step 30");
             Assert.StartsWith("Second\n", TestGame.Text(Dialog + "ScrollPanel/DialogText"));
-            TestGame.Run("press " + Dialog + "ButtonOk", "call DialogIndicator DialogCloseCallBack");
+            TestGame.Run("press " + Dialog + "ButtonOk", "step 30");
             Assert.False(Shown("DialogIndicator"));
             Assert.False(NotificationCtrl.Instance.hasNotification());
         }

@@ -102,7 +102,7 @@ namespace GameTests
             StoreInventory.TakeItem("good_stamina", StoreInventory.GetItemBalance("good_stamina"));
             TestGame.Run("press GameUI/Canvas/Footer/Stage", "step 5",
                 "press Persistence/Canvas/DialogIndicator/DialogBg/ScrollPanel/DialogText4/AdBtn", "step 5",
-                "call Persistence/Canvas/DialogIndicator DialogCloseCallBack", "step 5");
+                "step 35");
             Assert.Equal(1, StoreInventory.GetItemBalance("good_stamina"));
             Assert.InRange(Common.GetCurrentTime() - Game.instance.playerData.freeStaminaAdsGotTimestamp, 0, 5);
         }
@@ -155,7 +155,7 @@ namespace GameTests
         public void TheSharePictureIsMadeFromTheRenderTextures()
         {
             Play.FirstGame();
-            TestGame.Run("press UI/ScreenUI_Canvas/Pause/Pause", "press DialogIndicator/DialogBg/ButtonNo", "call DialogIndicator DialogCloseCallBack");
+            TestGame.Run("press UI/ScreenUI_Canvas/Pause/Pause", "press DialogIndicator/DialogBg/ButtonNo", "step 30");
             Play.Retire();
             TestGame.Run("call ShareScene TakeScreenShotCoroutine", "step 300");
             ShareSceneController share = GameObject.Find("ShareScene").GetComponent<ShareSceneController>();

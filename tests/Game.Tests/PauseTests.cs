@@ -22,11 +22,13 @@ namespace GameTests
             Assert.NotNull(GameObject.Find(PausePanel));
             Assert.True(FieldUIManager.Instance.IsPositivePause);
             Assert.NotNull(GameObject.Find("DialogIndicator"));
-            TestGame.Run("press DialogIndicator/DialogBg/ButtonNo", "call DialogIndicator DialogCloseCallBack", "step 30");
+            TestGame.Run("press DialogIndicator/DialogBg/ButtonNo", "step 60");
             Assert.Equal(0f, Time.timeScale);
 
-            TestGame.Run("press UI/ScreenUI_Canvas/Pause/Restart/button", "call " + PausePanel + " SetCountDown 3",
-                "call " + PausePanel + " Unpause");
+            TestGame.Run("press UI/ScreenUI_Canvas/Pause/Restart/button", "step 90");
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal("2", TestGame.Text(PausePanel + "/Black/CountDown"));
+            TestGame.Run("step 100");
             Assert.Equal(1f, Time.timeScale);
             Assert.Null(GameObject.Find(PausePanel));
             Assert.NotNull(GameObject.Find("UI/ScreenUI_Canvas/Pause/Pause"));

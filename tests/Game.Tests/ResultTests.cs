@@ -36,7 +36,7 @@ namespace GameTests
             Assert.True(stage > 0 && chestCoins > 0);
             Assert.Equal(coins + chestCoins + stage, Game.instance.getUserCoin());
 
-            TestGame.Run("press DialogIndicator/DialogBg/ButtonNo", "call DialogIndicator DialogCloseCallBack",
+            TestGame.Run("press DialogIndicator/DialogBg/ButtonNo", "step 30",
                 "call PanelResult StartCounting", "step 200");
             Assert.Equal("03", TestGame.Text("PanelResult/CurrentWave"));
             Assert.Equal(stage.ToString("000000"), TestGame.Text("PanelResult/coin_Num"));
@@ -60,7 +60,7 @@ namespace GameTests
             Play.AimUntil(() => Game.instance.stagePlayData.StageCoin > 0);
             Assert.Equal(1, StageManager.Instance.waveCnt);
             int stage = Game.instance.stagePlayData.StageCoin;
-            TestGame.Run("press UI/ScreenUI_Canvas/Pause/Pause", "press DialogIndicator/DialogBg/ButtonNo", "call DialogIndicator DialogCloseCallBack");
+            TestGame.Run("press UI/ScreenUI_Canvas/Pause/Pause", "press DialogIndicator/DialogBg/ButtonNo", "step 30");
             Play.Retire();
             Assert.Equal(coins + stage, Game.instance.getUserCoin());
 

@@ -95,7 +95,7 @@ namespace GameTests
             Assert.True(saved.Fever > 20f && saved.coin > 0);
             Die();
             TestGame.Run("press " + Popup + "/Base/Ad", "step 40", "press UI/ScreenUI_Canvas/Pause/Pause", "step 5",
-                "press DialogIndicator/DialogBg/ButtonNo", "call DialogIndicator DialogCloseCallBack",
+                "press DialogIndicator/DialogBg/ButtonNo", "step 30",
                 "press UI/ScreenUI_Canvas/Panel_pause/Black/Home", "step 200");
             Assert.Equal("StageSelectScene", Application.loadedLevelName);
 

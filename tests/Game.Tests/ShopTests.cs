@@ -25,7 +25,7 @@ namespace GameTests
         private static void BuyBall(int id)
         {
             TestGame.Run("press " + Balls + id, "press GameUI/Canvas/PanelUpgradeConfirm/Ok", "step 150",
-                "press " + Dialog + "ButtonOk", "call DialogIndicator DialogCloseCallBack", "step 60");
+                "press " + Dialog + "ButtonOk", "step 90");
         }
 
         [Fact]
@@ -100,7 +100,7 @@ namespace GameTests
             Assert.Equal(fragments, Balance(fragment));
             Assert.Equal(owned, string.Join(",", Game.instance.playerData.ball.Keys));
             Assert.Equal(0, Game.instance.playerData.ball[4].exp);
-            TestGame.Run("press " + Dialog + "ButtonClose", "call DialogIndicator DialogCloseCallBack");
+            TestGame.Run("press " + Dialog + "ButtonClose", "step 30");
             Assert.False(HomeTests.Shown("GameUI/Canvas/Panel_ball/Processing"));
         }
 
@@ -184,7 +184,7 @@ namespace GameTests
             Peldara.PlatformSdk.TestPays = pays;
             try
             {
-                TestGame.Run("call DialogIndicator DialogCloseCallBack", "step 5");
+                TestGame.Run("step 35");
             }
             finally
             {
