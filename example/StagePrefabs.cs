@@ -371,6 +371,8 @@ namespace Example
         {
             GameObject go = Kit.Obj(name);
             T ball = go.AddComponent<T>();
+            // The inspector's value: the skill level follows SP.
+            ball.debugSkillLevel = -1;
             ball.HitEffect = Load(Vfx + "VFX_HitEnemy");
             ball.HitEffectCritical = Load(Vfx + "VFX_HitEnemyCritical");
             ball.DieVFXPrefab = Load(Vfx + "VFX_BallDie");

@@ -35,7 +35,7 @@ public class BallCtrl : MonoBehaviour
 	public float[] ballSpeedMin = new float[] {113.0f, 115.0f, 117.0f, 119.0f, 121.0f, 133.0f};
 	public int level = 0;
 	public int debugLevel = 0;
-	public int debugSkillLevel = -1;
+	public int debugSkillLevel = 0;
 	public float[] spCharge = new float[] {2.0f, 2.0f, 2.1f, 2.1f, 2.2f, 2.3f};
 	public float[] readyCoolDown = new float[] {10.0f, 9.5f, 9.0f, 8.5f, 8.0f, 7.5f};
 	public int ballId = 0;

@@ -533,10 +533,6 @@ namespace UnityEngine
             Time.Advance();
             Input.NextFrame();
             behaviours.RemoveAll(b => b.destroyed);
-            if (Time.timeScale > 0f)
-            {
-                Triggers.Run();
-            }
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (mb.running && !mb.started && !mb.destroyed)
@@ -544,6 +540,10 @@ namespace UnityEngine
                     mb.started = true;
                     Messages.Send(mb, "Start", null, false);
                 }
+            }
+            if (Time.timeScale > 0f)
+            {
+                Triggers.Run();
             }
             CallAll("Update");
             RunInvokes();
