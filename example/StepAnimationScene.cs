@@ -17,7 +17,17 @@ namespace Example
             Transform canvas = Kit.UI("Canvas").transform;
             canvas.gameObject.AddComponent<Canvas>();
             GameObject step = Kit.UI("Step", canvas);
-            Animator main = step.AddComponent<Animator>();
+            // The main clips send their ends to StepAnimationCtrl beside them: the background fades in, the fire
+            // goes up, the black cat then the white cat speak, the wave plays, and in step 3 the cat moves up and
+            // its dialog plays, ending after the 1 s wait that follows the slide (that wait would undo its end).
+            Animator main = Kit.Animator(step.transform, "", new RuntimeAnimatorController().AddState("Idle")
+                .AddState("FadeIn", Kit.Clip(1f, Kit.Event(1f, "FadeInEnd")))
+                .AddState("FireOn", Kit.Clip(1f, Kit.Event(1f, "FireOnEnd")))
+                .AddState("BlackCatDialog", Kit.Clip(2f, Kit.Event(1f, "BlackAnimationEnd"), Kit.Event(2f, "WhiteAnimationEnd")))
+                .AddState("WaveAnim", Kit.Clip(2f, Kit.Event(2f, "ReadyGotoStep3")))
+                .AddState("CatDialogInStep3", Kit.Clip(2f, Kit.Event(1f, "CatMoveUpAnimationEnd"), Kit.Event(2f, "CatDialogAnimationInStep3End")))
+                .AddTransition("bgFadeIn", "FadeIn").AddTransition("fireOn", "FireOn").AddTransition("blackCatDialogOn", "BlackCatDialog")
+                .AddTransition("startWaveAnim", "WaveAnim").AddTransition("startCatDialogAnim", "CatDialogInStep3"));
             StepAnimationCtrl ctrl = step.AddComponent<StepAnimationCtrl>();
             Transform tr = step.transform;
             ctrl.mainAnimator = main;

@@ -13,15 +13,17 @@ namespace GameTests
             ModeSteps.FirstStart();
             TestGame.Run("tap 540 960", "step 200");
             Transform comic = GameObject.Find("Comic").transform;
+            Animator pages = comic.GetComponent<Animator>();
             for (int page = 0; page < 4; page++)
             {
                 TestGame.Run("tap 540 960");
-                Assert.False(comic.GetChild(page).GetComponent<Animator>().GetBool("MoveNext"));
+                Assert.True(pages.GetCurrentAnimatorStateInfo(0).IsName("Page" + (page + 1)));
                 Assert.True(comic.Find("SkipButton").GetComponent<Animator>().GetBool("Trigger_Skip_ComeOut"));
-                TestGame.Run("call Comic SetControllable", "tap 540 960");
-                Assert.True(comic.GetChild(page).GetComponent<Animator>().GetBool("MoveNext"));
+                TestGame.Run("step 180");
                 Assert.Equal(0, PlayerPrefs.GetInt("ComicOnce", 0));
-                TestGame.Run("call Comic ChangePage", "step 40");
+                TestGame.Run("tap 540 960");
+                Assert.True(pages.GetCurrentAnimatorStateInfo(0).IsName("Page" + (page + 1) + "Out"));
+                TestGame.Run("step 40");
                 if (page < 3)
                 {
                     Assert.False(comic.GetChild(page).gameObject.activeSelf);
@@ -57,23 +59,23 @@ namespace GameTests
         {
             ModeSteps.FirstStart();
             TestGame.Run("tap 540 960", "step 200", "press Comic/SkipButton", "step 300",
-                "call SceneManager ChangeScene StepAnimationScene", "step 200");
+                "call SceneManager ChangeScene StepAnimationScene");
+            Assert.True(TestGame.StepUntil(() => GameObject.Find("Step") != null));
             Transform step = GameObject.Find("Step").transform;
             Animator main = step.GetComponent<Animator>();
             TestGame.Run("tap 540 960");
-            Assert.False(main.GetBool("fireOn"));
-            TestGame.Run("call Step FadeInEnd", "tap 540 960");
-            Assert.True(main.GetBool("fireOn"));
+            Assert.False(step.Find("1-step/BlackCat2").gameObject.activeSelf);
+            TestGame.Run("step 60", "tap 540 960");
+            Assert.True(main.GetCurrentAnimatorStateInfo(0).IsName("FireOn"));
             Assert.True(step.Find("1-step/BlackCat2").gameObject.activeSelf);
 
-            TestGame.Run("call Step FireOnEnd", "step 60", "call Step WhiteAnimationEnd", "tap 540 960", "tap 540 960", "step 60");
+            TestGame.Run("step 220", "tap 540 960", "tap 540 960", "step 60");
             Assert.Equal(-Screen.width, step.position.x, 1);
-            Assert.False(main.GetBool("startWaveAnim"));
+            Assert.False(main.GetCurrentAnimatorStateInfo(0).IsName("WaveAnim"));
             TestGame.Run("tap 540 960");
-            Assert.True(main.GetBool("startWaveAnim"));
+            Assert.True(main.GetCurrentAnimatorStateInfo(0).IsName("WaveAnim"));
 
-            TestGame.Run("call Step ReadyGotoStep3", "tap 540 960", "step 120",
-                "call Step CatDialogAnimationInStep3End", "tap 540 960", "step 120");
+            TestGame.Run("step 130", "tap 540 960", "step 160", "tap 540 960", "step 120");
             Assert.True(main.GetBool("BlackCatRaise"));
             TestGame.Run("tap 540 960", "step 120");
             Assert.True(step.Find("touches/Touch4").gameObject.activeSelf);
