@@ -220,8 +220,12 @@ namespace Example
             Kit.Text(screen, "Panel_exit_confirm/Cancel/Text");
             Kit.Path(screen, "Panel_exit_confirm").SetActive(false);
 
-            // Awake of FieldUIManager finds it, so it starts active; FieldUIManager.Start hides it.
-            Kit.Add<Animator>(screen, "Panel_result");
+            // Awake of FieldUIManager finds it, so it starts active; FieldUIManager.Start hides it. Trigger_Up brings
+            // its Base in, Trigger_Down takes Base off screen (the popup stays active: its give-up coroutine runs on).
+            // EndlessPopUpMenu sets the Animator to unscaled time itself.
+            Kit.Animator(screen, "Panel_result", new RuntimeAnimatorController().AddState("Idle")
+                .AddState("Up", Kit.Clip(0.3f).Active("Base", 0f, true)).AddState("Down", Kit.Clip(0.3f).Active("Base", 0.3f, false))
+                .AddTransition("Trigger_Up", "Up").AddTransition("Trigger_Down", "Down"));
             EndlessPopUpMenu popup = Kit.Add<EndlessPopUpMenu>(screen, "Panel_result");
             popup.shopUIPref = HomePrefabs.ShopPanel;
             popup.reviveItemSprite = Resources.Load<Sprite>("Sprite/Items/revive");

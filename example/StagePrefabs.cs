@@ -120,7 +120,15 @@ namespace Example
             Register(Gui + "DamageLabel", () =>
             {
                 GameObject go = Kit.UI("DamageLabel");
-                go.AddComponent<Animator>();
+                // Each kind's trigger floats the label up; the clip ends in FadeOutLabel, which fades and recycles it.
+                // A staff name stays until the credits take it away (Trigger_StaffFade, recycled by the script).
+                RuntimeAnimatorController floating = new RuntimeAnimatorController().AddState("Idle")
+                    .AddState("Float", Kit.Clip(0.8f, Kit.Event(0.8f, "FadeOutLabel")));
+                foreach (string kind in new[] { "Normal", "Critical", "Skill", "Heal", "Item" })
+                {
+                    floating.AddTransition(kind, "Float");
+                }
+                Kit.Animator(go.transform, "", floating);
                 DamageLabelControl label = go.AddComponent<DamageLabelControl>();
                 label.NORMAL_COLOR = Color.white;
                 label.CRITICAL_COLOR = new Color(1f, 0.8f, 0f);
@@ -412,7 +420,10 @@ namespace Example
                     go.tag = "tag_drop_item";
                     go.AddComponent(item);
                     Trigger<SphereCollider>(go).radius = 3f;
-                    Add<Animator>(go, "item");
+                    // The pick-up clip: Trigger_Get (the ball took it) spawns its effect, which uses the item and
+                    // removes the drop.
+                    Kit.Animator(Part(go, "item").transform, "", new RuntimeAnimatorController().AddState("Idle")
+                        .AddState("Get", Kit.Clip(0.5f, Kit.Event(0f, "SpawnItemVFX"))).AddTransition("Trigger_Get", "Get"));
                     Add<ItemAnimationReceiver>(go, "item");
                     Particles(go, "item/VFX_Item");
                     Part(go, "item/VFX_Item").SetActive(false);

@@ -17,8 +17,8 @@ public abstract class PickUpItem : DropItemBase
 		used = true;
 		base.UseItem();
 		Give();
-		// No clip plays the pick-up, so its event (ItemAnimationReceiver) is sent here.
-		transform.FindChild("item").SendMessage("SpawnItemVFX");
+		// The item plays its pick-up clip; the clip's event (ItemAnimationReceiver) shows it and removes the drop.
+		transform.FindChild("item").GetComponent<Animator>().SetTrigger("Trigger_Get");
 	}
 
 	/// <summary>
