@@ -49,7 +49,7 @@ namespace Example
             Kit.Add<Image>(gameUI.transform, "Canvas_bg/home_bg");
             Transform canvas = Kit.Path(gameUI.transform, "Canvas").transform;
             canvas.gameObject.AddComponent<Canvas>();
-            canvas.gameObject.AddComponent<Animator>();
+            Kit.Animator(canvas, "", CanvasController(), AnimatorUpdateMode.UnscaledTime);
             canvas.gameObject.AddComponent<AnimeEventReceiver>();
 
             Kit.UI("PowerupUI", canvas).AddComponent<PowerupUIManager>().root3d = root3d;
@@ -115,12 +115,45 @@ namespace Example
             Kit.Button(footer, "Shop", footerScript, "ShowShop");
         }
 
+        // The home canvas's clips, their events taken by its AnimeEventReceiver; unscaled, as home's dialogs
+        // and wave map stop time. Init (the default state, FooterScript's CrossFade) keeps the share panel
+        // hidden; a panel's show clip opens it, its hide clip closes it at its end.
+        private static RuntimeAnimatorController CanvasController()
+        {
+            return new RuntimeAnimatorController()
+                .AddState("Init", Kit.Clip(0.3f).Active("PanelShare", 0f, false))
+                .AddState("ShowResume", Kit.Clip(0.5f, Kit.Event(0f, "ActiveResumePanel")))
+                .AddState("ShowAchievements", Kit.Clip(0.5f, Kit.Event(0f, "ActiveAchievementsPanel")))
+                .AddState("HideAchievements", Kit.Clip(0.5f, Kit.Event(0.5f, "DeactiveAchievementsPanel")))
+                .AddState("ShowLeaderboard", Kit.Clip(0.5f, Kit.Event(0f, "ActiveLeadboardPanel")))
+                .AddState("HideLeaderboard", Kit.Clip(0.5f, Kit.Event(0.5f, "DeactiveLeadboardPanel")))
+                .AddState("ShowShare", Kit.Clip(0.5f).Active("PanelShare", 0f, true))
+                .AddState("HideShare", Kit.Clip(0.5f).Active("PanelShare", 0.5f, false))
+                .AddState("ShowRate", Kit.Clip(1f, Kit.Event(0f, "ActiveRatePanel")))
+                .AddState("HideRate", Kit.Clip(0.5f, Kit.Event(0.5f, "DeactiveRatePanel")))
+                .AddTransition("Trigger_showResume", "ShowResume")
+                .AddTransition("Trigger_show_achievements", "ShowAchievements")
+                .AddTransition("Trigger_hide_achievements", "HideAchievements")
+                .AddTransition("Trigger_show_leaderboard", "ShowLeaderboard")
+                .AddTransition("Trigger_hide_leaderboard", "HideLeaderboard")
+                .AddTransition("Trigger_show_share", "ShowShare")
+                .AddTransition("Trigger_hide_share", "HideShare")
+                .AddTransition("Trigger_show_rate", "ShowRate")
+                .AddTransition("Trigger_hide_rate", "HideRate");
+        }
+
         // The panels PanelManager finds by name (it activates them first): the processing cover, the
         // tutorial, the wave map, the watch-ad offer, and the scene's copy of the dialog.
         private static void TopPanels(Transform top)
         {
             top.gameObject.AddComponent<Canvas>();
-            top.gameObject.AddComponent<Animator>();
+            // The watch-ad offer's clips (unscaled, as a dialog may stop time when it closes): its hide clip
+            // ends with DeactiveToWatchAdPanel.
+            Kit.Animator(top, "", new RuntimeAnimatorController().AddState("Idle")
+                .AddState("ShowToWatchAd", Kit.Clip(0.5f, Kit.Event(0f, "ActiveToWatchAdPanel")))
+                .AddState("HideToWatchAd", Kit.Clip(0.5f, Kit.Event(0.5f, "DeactiveToWatchAdPanel")))
+                .AddTransition("Trigger_show_ToWatchAd", "ShowToWatchAd").AddTransition("Trigger_hide_ToWatchAd", "HideToWatchAd"),
+                AnimatorUpdateMode.UnscaledTime);
             top.gameObject.AddComponent<PanelManager>();
             top.gameObject.AddComponent<AnimeEventReceiver>();
 
@@ -158,7 +191,12 @@ namespace Example
         private static void WaveMap(Transform parent)
         {
             GameObject map = Kit.UI("WaveMap", parent);
-            map.AddComponent<Animator>();
+            // Unscaled, as the open map stops time: Trigger_hide's clip ends with the OK button gone and
+            // DisablePanel taking the map's base away.
+            Kit.Animator(map.transform, "", new RuntimeAnimatorController().AddState("Idle")
+                .AddState("Show", Kit.Clip(0.5f))
+                .AddState("Hide", Kit.Clip(0.5f, Kit.Event(0.5f, "DisablePanel")).Active("ButtonBase", 0.5f, false))
+                .AddTransition("Trigger_show", "Show").AddTransition("Trigger_hide", "Hide"), AnimatorUpdateMode.UnscaledTime);
             EndlessWaveMap waveMap = map.AddComponent<EndlessWaveMap>();
             Transform tr = map.transform;
             ScrollRect scroll = Kit.Add<ScrollRect>(tr, "Base/ScrollPanel");
@@ -283,6 +321,7 @@ namespace Example
             return panel;
         }
 
+        // PanelShare: hidden by the canvas's clips until the menu's Share opens it.
         private static GameObject SharePanel(Transform canvas)
         {
             GameObject panel = Kit.UI("PanelShare", canvas);
@@ -293,11 +332,12 @@ namespace Example
             return panel;
         }
 
-        // RateScript: shown by the canvas animation (ActiveRatePanel); "Yes" and "No" answer.
+        // RateScript: shown by the canvas animation (ActiveRatePanel); "Yes" and "No" answer. Its own
+        // controller has the "Default" state they return it to.
         private static void RatePanel(Transform canvas)
         {
             GameObject panel = Kit.UI("Panel_rate", canvas);
-            panel.AddComponent<Animator>();
+            Kit.Animator(panel.transform, "", new RuntimeAnimatorController().AddState("Default"));
             RateScript rate = panel.AddComponent<RateScript>();
             Kit.Text(panel.transform, "Desc");
             Kit.Button(panel.transform, "Yes", rate, "OnClickYes");

@@ -20,6 +20,14 @@ public class CatShopScript : MonoBehaviour
         _instance = this;
     }
 
+    /// <summary>
+    /// Runs after Awake has set the instance: the panel stays hidden until it is opened.
+    /// </summary>
+    void Start()
+    {
+        DeactivePanel();
+    }
+
     public void ActivePanel()
     {
         gameObject.SetActive(true);

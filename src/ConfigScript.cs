@@ -21,6 +21,14 @@ public class ConfigScript : MonoBehaviour
         _instance = this;
     }
 
+    /// <summary>
+    /// Runs after Awake has set the instance: the panel stays hidden until it is opened.
+    /// </summary>
+    void Start()
+    {
+        DeactivePanel();
+    }
+
     public void ActivePanel()
     {
         gameObject.SetActive(true);

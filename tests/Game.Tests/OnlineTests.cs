@@ -11,6 +11,7 @@ namespace GameTests
     public class OnlineTests
     {
         private const string Board = "GameUI/Canvas/PanelLeaderboard/ScrollRect/Content/Page1/";
+        private const string Rate = "GameUI/Canvas/Panel_rate";
         private static readonly HttpClient http = new HttpClient();
 
         private static string Post(string method, string form)
@@ -129,20 +130,20 @@ namespace GameTests
         {
             AchievementTests.Home();
             PlayerData data = Game.instance.playerData;
-            Animator canvas = GameObject.Find("GameUI/Canvas").GetComponent<Animator>();
             Assert.False(RateScript.instance.CanShowRatePanel());
             data.freeCoinCount = 2;
             data.playCount = 3;
             data.stageUnlocked[data.catId] = 11;
             data.tutorialDone[(int)Common.Tutorial.UnlockFirstCat] = true;
             data.tutorialDone[(int)Common.Tutorial.UnlockSecondCat] = true;
-            TestGame.Run("press GameUI/Canvas/Footer/Powerup", "press GameUI/Canvas/Footer/Home");
-            Assert.False(canvas.GetBool("Trigger_show_rate"));
+            TestGame.Run("press GameUI/Canvas/Footer/Powerup", "press GameUI/Canvas/Footer/Home", "step 30");
+            Assert.False(HomeTests.Shown(Rate));
             data.playCount = 4;
-            TestGame.Run("press GameUI/Canvas/Footer/Powerup", "press GameUI/Canvas/Footer/Home");
-            Assert.True(canvas.GetBool("Trigger_show_rate"));
+            TestGame.Run("press GameUI/Canvas/Footer/Powerup", "press GameUI/Canvas/Footer/Home", "step 30");
+            Assert.True(HomeTests.Shown(Rate));
 
-            TestGame.Run("call GameUI/Canvas ActiveRatePanel", "press GameUI/Canvas/Panel_rate/Yes", "step 30");
+            TestGame.Run("press " + Rate + "/Yes", "step 40");
+            Assert.False(HomeTests.Shown(Rate));
             Assert.Equal(1, data.rateFlag);
             Assert.False(RateScript.instance.CanShowRatePanel());
             TestGame.Restart();
