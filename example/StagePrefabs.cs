@@ -219,37 +219,51 @@ namespace Example
 
         private static void RegisterEnemies()
         {
-            Foe<EnemyLittleUFO, EnemyAILittleUFO>("enemyLittleUFO");
-            Foe<EnemyRecoverLittleUFO, EnemyAIRecoverLittleUFO>("enemyRecoverLittleUFO");
+            // The models' controllers, by the commands each kind's AI gives: the black cat's and its clones' taunt is a
+            // roar, and only the black cat prepares its skill.
+            RuntimeAnimatorController fighter = FoeController(true, true, true);
+            RuntimeAnimatorController armour = FoeController(true, true, true, true);
+            RuntimeAnimatorController blackCat = FoeController(true, true, true, true, true).AddState("SkillPrepare");
+            RuntimeAnimatorController clone = FoeController(true, true, true, true, true);
+            RuntimeAnimatorController funnel = FoeController(true, false, false);
+            Foe<EnemyLittleUFO, EnemyAILittleUFO>("enemyLittleUFO", fighter);
+            Foe<EnemyRecoverLittleUFO, EnemyAIRecoverLittleUFO>("enemyRecoverLittleUFO", fighter);
             foreach (string name in new[] { "enemyBeamLittleUFO", "enemyBeamLittleUFOBoss" })
             {
-                Foe<EnemyBeamLittleUFO, EnemyAIBeamLittleUFO>(name, go => Beam(go, false));
+                Foe<EnemyBeamLittleUFO, EnemyAIBeamLittleUFO>(name, fighter, go => Beam(go, false));
             }
             foreach (string suffix in new[] { "", "Boss" })
             {
-                Foe<EnemyRobot, EnemyAIRobot>("enemyRobot" + suffix);
-                Foe<EnemyPoisonRobot, EnemyAIPoisonRobot>("enemyPoisonRobot" + suffix);
-                Foe<EnemySteelRobot, EnemyAISteelRobot>("enemySteelRobot" + suffix, WeakPoint);
-                Foe<EnemyRobot, EnemyAIRobot>("enemyPunchRobot" + suffix,
+                Foe<EnemyRobot, EnemyAIRobot>("enemyRobot" + suffix, fighter);
+                Foe<EnemyPoisonRobot, EnemyAIPoisonRobot>("enemyPoisonRobot" + suffix, fighter);
+                Foe<EnemySteelRobot, EnemyAISteelRobot>("enemySteelRobot" + suffix, fighter, WeakPoint);
+                Foe<EnemyRobot, EnemyAIRobot>("enemyPunchRobot" + suffix, fighter,
                     go => go.GetComponent<EnemyBase>().bulletPrefabNames = new[] { "EnemyBulletPunch" });
-                Foe<EnemyBattleArmor, EnemyAIBattleArmor>("enemyBattleArmor" + suffix);
-                Foe<EnemyChemicalBattleArmor, EnemyAIChemicalBattleArmor>("enemyChemicalBattleArmor" + suffix);
-                Foe<EnemyCommanderBattleArmor, EnemyAICommanderBattleArmor>("enemyCommanderBattleArmor" + suffix);
-                Foe<EnemySteelBattleArmor, EnemyAISteelBattleArmor>("enemySteelBattleArmor" + suffix, WeakPoint);
+                Foe<EnemyBattleArmor, EnemyAIBattleArmor>("enemyBattleArmor" + suffix, armour);
+                Foe<EnemyChemicalBattleArmor, EnemyAIChemicalBattleArmor>("enemyChemicalBattleArmor" + suffix, armour);
+                Foe<EnemyCommanderBattleArmor, EnemyAICommanderBattleArmor>("enemyCommanderBattleArmor" + suffix, fighter);
+                Foe<EnemySteelBattleArmor, EnemyAISteelBattleArmor>("enemySteelBattleArmor" + suffix, armour, WeakPoint);
             }
-            Foe<EnemyBlackCat, EnemyAIBlackCat>("enemyBlackCat");
-            Foe<EnemyBlackCatClone, EnemyAIBlackCatClone>("enemyBlackCatClone");
-            Foe<EnemyBlackCatDummy, EnemyAIBlackCatDummy>("enemyBlackCatDummy");
-            Foe<EnemyBlackCatDummy, EnemyAIBlackCatDummy>("enemyBlackCatSoldier");
-            Foe<EnemyBlackCatBlock, EnemyAIBlackCatBlock>("enemyBlackCatDummyBlock");
-            Foe<EnemyChicken, EnemyAIChick>("enemyChicken");
-            Foe<EnemyBossFunnel, EnemyAIBossFunnel>("enemyBossFunnel");
-            Foe<EnemyBossUFO, EnemyAIBossUFO>("enemyBossUFO", BossUFO);
-            Foe<EnemyBossUFO1, EnemyAIBossUFO1>("enemyBossUFO1", BossUFO);
-            Foe<EnemyBossUFO2, EnemyAIBossUFO2>("enemyBossUFO2", BossUFO);
+            Foe<EnemyBlackCat, EnemyAIBlackCat>("enemyBlackCat", blackCat);
+            Foe<EnemyBlackCatClone, EnemyAIBlackCatClone>("enemyBlackCatClone", clone);
+            Foe<EnemyBlackCatDummy, EnemyAIBlackCatDummy>("enemyBlackCatDummy", fighter);
+            Foe<EnemyBlackCatDummy, EnemyAIBlackCatDummy>("enemyBlackCatSoldier", fighter);
+            Foe<EnemyBlackCatBlock, EnemyAIBlackCatBlock>("enemyBlackCatDummyBlock", fighter);
+            Foe<EnemyChicken, EnemyAIChick>("enemyChicken", FoeController(true, false, true));
+            Foe<EnemyBossFunnel, EnemyAIBossFunnel>("enemyBossFunnel", funnel);
+            // The boss UFO comes in and sends out its funnels, then idles. Its attack's BossUFOAttack fires the huge beam,
+            // and TriggerAttack3End (AnimeEventReceiver, 2 s later) ends it. Its dome's glass breaks as it dies.
+            RuntimeAnimatorController boss = Dies(new RuntimeAnimatorController()
+                .AddState("Appear", Kit.Clip(1f, Kit.Event(0.5f, "TakeoverBossFunnel")), "Idle").AddState("Idle")
+                .AddState("Attack", Kit.Clip(1f, Kit.Event(0.5f, "BossUFOAttack"))).AddTransition("TriggerAttack3End", "Idle", "Attack"),
+                Kit.Clip(1f, Kit.Event(0.5f, "avoidAnimationDieUFO"), Kit.Event(1f, "OnEnemyDied")));
+            Foe<EnemyBossUFO, EnemyAIBossUFO>("enemyBossUFO", boss, go => BossUFO(go, funnel));
+            Foe<EnemyBossUFO1, EnemyAIBossUFO1>("enemyBossUFO1", boss, go => BossUFO(go, funnel));
+            Foe<EnemyBossUFO2, EnemyAIBossUFO2>("enemyBossUFO2", boss, go => BossUFO(go, funnel));
+            RuntimeAnimatorController still = FoeController(false, false, false);
             foreach (string name in Staff)
             {
-                Foe<EnemySimpleObject, EnemyAISimpleObject>("enemyStaff" + name);
+                Foe<EnemySimpleObject, EnemyAISimpleObject>("enemyStaff" + name, still);
             }
             Register(Enemy + "WhiteObstacle", () =>
             {
@@ -261,11 +275,11 @@ namespace Example
             });
         }
 
-        private static void Foe<TBody, TAi>(string name, Action<GameObject> extra = null) where TBody : EnemyBase where TAi : EnemyAIBase
+        private static void Foe<TBody, TAi>(string name, RuntimeAnimatorController controller, Action<GameObject> extra = null) where TBody : EnemyBase where TAi : EnemyAIBase
         {
             Register(Enemy + name, () =>
             {
-                GameObject go = FoeBody(name, typeof(TBody), typeof(TAi));
+                GameObject go = FoeBody(name, typeof(TBody), typeof(TAi), controller);
                 if (extra != null)
                 {
                     extra(go);
@@ -277,7 +291,7 @@ namespace Example
         // An enemy: its EnemyBase kind and AI, a trigger capsule tagged tag_enemy (a kinematic body, so that
         // enemies also touch each other), and the "model" whose Animator the AI reads and whose animation
         // events AnimeEventReceiver passes on.
-        private static GameObject FoeBody(string name, Type body, Type ai)
+        private static GameObject FoeBody(string name, Type body, Type ai, RuntimeAnimatorController controller)
         {
             GameObject go = Kit.Obj(name);
             go.tag = "tag_enemy";
@@ -287,10 +301,40 @@ namespace Example
             capsule.radius = 4f;
             capsule.height = 10f;
             Body(go);
-            Add<Animator>(go, "model");
+            Add<Animator>(go, "model").runtimeAnimatorController = controller;
             Add<AnimeEventReceiver>(go, "model");
             Add<MeshRenderer>(go, "model");
             return go;
+        }
+
+        // A model's controller: the states EnemyBase plays by name, Idle first (the AI acts only from it; a stun's StopMove
+        // brings it back), and EnemyBase puts Idle back when an action's time is up. The Attack clip fires the shot, the
+        // Skill clip casts the skill, the black cat's Taunt roars, and the Die clip (IsDying) ends the death.
+        private static RuntimeAnimatorController FoeController(bool move, bool attack, bool taunt, bool skill = false, bool roar = false)
+        {
+            RuntimeAnimatorController c = new RuntimeAnimatorController().AddState("Idle");
+            if (move)
+            {
+                c.AddState("Move");
+            }
+            if (attack)
+            {
+                c.AddState("Attack", Kit.Clip(1f, Kit.Event(0.6f, "GenerateAttackBullet")));
+            }
+            if (taunt)
+            {
+                c.AddState("Taunt", roar ? Kit.Clip(1.5f, Kit.Event(0.5f, "GenerateRoarVFX")) : null);
+            }
+            if (skill)
+            {
+                c.AddState("Skill", Kit.Clip(1.5f, Kit.Event(1f, "LaunchSkill")));
+            }
+            return Dies(c, Kit.Clip(1f, Kit.Event(1f, "OnEnemyDied")));
+        }
+
+        private static RuntimeAnimatorController Dies(RuntimeAnimatorController c, AnimationClip die)
+        {
+            return c.AddState("Die", die).AddTransition("IsDying", "Die").AddTransition("StopMove", "Idle");
         }
 
         // The steel kinds' armour halves hits on the body; their back is a weak point (tag_weakpoint).
@@ -311,13 +355,15 @@ namespace Example
             vfx.hitVFX = Load(Vfx + "VFX_BeamHit");
         }
 
-        // The boss UFO carries its three funnels, asleep until its TakeoverFunnel event sends them out.
-        private static void BossUFO(GameObject go)
+        // The boss UFO carries its three funnels, asleep until its TakeoverFunnel event sends them out. Its attack
+        // lasts through the huge beam.
+        private static void BossUFO(GameObject go, RuntimeAnimatorController funnelController)
         {
+            go.GetComponent<EnemyBase>().ATTACK_CHARGE_TIME = 3f;
             Beam(go, true);
             for (int i = 1; i <= 3; i++)
             {
-                GameObject funnel = FoeBody("Funnel" + i, typeof(EnemyBossFunnel), typeof(EnemyAIBossFunnel));
+                GameObject funnel = FoeBody("Funnel" + i, typeof(EnemyBossFunnel), typeof(EnemyAIBossFunnel), funnelController);
                 funnel.transform.SetParent(Part(go, "Funnels").transform, false);
                 funnel.transform.localPosition = new Vector3((i - 2) * 10f, 0f, -6f);
                 funnel.SetActive(false);

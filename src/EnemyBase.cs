@@ -6,9 +6,8 @@ using UnityEngine;
 /// <summary>
 /// An enemy on the field. StageManager.CreateEnemy sets it up from its level tables, and its
 /// EnemyAI* component drives it with the command methods. Each command plays a state on the
-/// "model" Animator and puts it back to Idle when it is done (the AI acts only from Idle). No clip
-/// has to play: an attack or skill fires its animation event itself at its end unless the event
-/// came first, and a death ends after dieTime unless OnEnemyDied came first.
+/// "model" Animator and puts it back to Idle when it is done (the AI acts only from Idle). The
+/// attack's and skill's clips send their events, and the Die clip's OnEnemyDied ends a death.
 /// Balls hurt it through TakeDamage. At HP 0 it dies: its HP bar goes, the kill, score, coins, soul
 /// and drop are counted, and when the death ends it leaves StageManager's list, frees its spawn
 /// slot and lets StageManager refill the field (or clear the wave).
@@ -82,7 +81,6 @@ public class EnemyBase : MonoBehaviour
 	[HideInInspector] public float AttackChargeTime = 1f;
 	public float tauntTime = 1.5f;
 	public float skillTime = 1.5f;
-	public float dieTime = 1f;
 
 	public int baseCoin = 1;
 	public float bulletSpeed = 20f;
@@ -124,12 +122,10 @@ public class EnemyBase : MonoBehaviour
 
 	private Action action = Action.NONE;
 	private float actionTimeLeft;
-	private bool actionEventFired;
 	private Vector3 moveDest;
 	private Quaternion targetRotation;
 	private bool dying = false;
 	private bool dead = false;
-	private float dieTimeLeft;
 
 	public bool IsDying
 	{
@@ -188,14 +184,6 @@ public class EnemyBase : MonoBehaviour
 	{
 		if (dying)
 		{
-			if (!dead)
-			{
-				dieTimeLeft -= Time.deltaTime;
-				if (dieTimeLeft <= 0f)
-				{
-					Died();
-				}
-			}
 			return;
 		}
 
@@ -319,11 +307,10 @@ public class EnemyBase : MonoBehaviour
 	#region animation events
 
 	/// <summary>
-	/// The attack's animation event (AnimeEventReceiver), or the end of the attack.
+	/// The attack's animation event (AnimeEventReceiver).
 	/// </summary>
 	public void GenerateAttackBullet(int id)
 	{
-		MarkActionEvent(Action.ATTACK);
 		if (!dying)
 		{
 			ShootAttack(id);
@@ -331,11 +318,10 @@ public class EnemyBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The skill's animation event (AnimeEventReceiver), or the end of the skill.
+	/// The skill's animation event (AnimeEventReceiver).
 	/// </summary>
 	public void UseSkill(int skillId)
 	{
-		MarkActionEvent(Action.SKILL);
 		if (!dying)
 		{
 			CastSkill(skillId);
@@ -343,7 +329,7 @@ public class EnemyBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// End of the death (the OnEnemyDied animation event, or dieTime after the death began).
+	/// End of the death (the OnEnemyDied animation event).
 	/// </summary>
 	public void Died()
 	{
@@ -666,24 +652,7 @@ public class EnemyBase : MonoBehaviour
 		return summoned;
 	}
 
-	/// <summary>
-	/// The clip's event has come (a special attack marks it too), so the action's end fires
-	/// nothing more.
-	/// </summary>
-	protected void MarkActionEvent()
-	{
-		actionEventFired = true;
-	}
-
 	#endregion
-
-	private void MarkActionEvent(Action expected)
-	{
-		if (action == expected)
-		{
-			actionEventFired = true;
-		}
-	}
 
 	private void StartTimedAction(Action a, string state, float time)
 	{
@@ -693,41 +662,16 @@ public class EnemyBase : MonoBehaviour
 		}
 		action = a;
 		actionTimeLeft = time;
-		actionEventFired = false;
 		PlayState(state);
 	}
 
 	private void FinishTimedAction()
 	{
 		Action done = action;
-		bool fired = actionEventFired;
 		EndAction();
-		if (done == Action.ATTACK && !fired)
+		if (done == Action.SKILL)
 		{
-			FireAttack(0);
-		}
-		else if (done == Action.SKILL)
-		{
-			if (!fired)
-			{
-				UseSkill(0);
-			}
 			isSkilling = false;
-		}
-	}
-
-	/// <summary>
-	/// What AnimeEventReceiver does on the attack event: a confused enemy hurts itself.
-	/// </summary>
-	private void FireAttack(int attackId)
-	{
-		if (debuffType == Debuff.CHAOS && debuffTimeLeft > 0f)
-		{
-			TakeDamage(getAttack(), false, tr.position, tr.position, true, true, false);
-		}
-		else
-		{
-			GenerateAttackBullet(attackId);
 		}
 	}
 
@@ -771,7 +715,6 @@ public class EnemyBase : MonoBehaviour
 		HP = 0;
 		action = Action.NONE;
 		isSkilling = false;
-		dieTimeLeft = dieTime;
 
 		CapsuleCollider body = GetComponent<CapsuleCollider>();
 		if (body != null)

@@ -37,7 +37,6 @@ public class EnemyBossUFO : EnemyBase
 
 	public void LaunchHugeAttack()
 	{
-		MarkActionEvent();
 		VFXBeam beam = GetComponentInChildren<VFXBeam>();
 		if (beam != null)
 		{

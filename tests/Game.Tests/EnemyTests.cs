@@ -43,12 +43,11 @@ namespace GameTests
             return e;
         }
 
-        // What the clip's event would call on the enemy's model.
-        private static void Event(EnemyBase e, string method)
+        // An attack as the AI commands it, until its clip has fired the shot.
+        private static void Attack(EnemyBase e)
         {
-            e.name = "Foe";
-            TestGame.Run("call Foe/model " + method + " 0");
-            e.name = "Enemy";
+            e.LaunchAttack(0);
+            TestGame.Run("step 40");
         }
 
         [Fact]
@@ -90,7 +89,7 @@ namespace GameTests
             {
                 Ball().tr.position = new Vector3(25f, 6f, -30f);
             }
-            Event(robot, "GenerateAttackBullet");
+            Attack(robot);
             Assert.Single(StageManager.Instance.bulletList);
             EnemyBulletBase bullet = ((GameObject)StageManager.Instance.bulletList[0]).GetComponent<EnemyBulletBase>();
             float attack = bullet.attack;
@@ -114,7 +113,7 @@ namespace GameTests
             TestGame.Run("step 1");
             o.GetComponent<EnemyAIBase>().enabled = false;
             Ball().tr.position = new Vector3(-25f, 6f, -30f);
-            Event(o.GetComponent<EnemyBase>(), "GenerateAttackBullet");
+            Attack(o.GetComponent<EnemyBase>());
             TestGame.Run("step 330");
             Assert.True(PlayerCtrl.Instance.poisonSlowTime > 0f);
             TestGame.Run("swipe 540 560 540 1200");
@@ -132,8 +131,8 @@ namespace GameTests
         {
             QuietField();
             EnemyBase armour = Still("enemyChemicalBattleArmor", new Vector3(0f, 6f, 20f));
-            Event(armour, "LaunchSkill");
-            TestGame.Run("step 180");
+            armour.Skill();
+            TestGame.Run("step 240");
             GameObject smoke = StageManager.Instance.bulletList.Cast<GameObject>().Single();
             Ball().tr.position = smoke.transform.position + new Vector3(0f, 0f, -8f);
             Ball().ballVelocity = Vector3.forward * 100f;
@@ -151,7 +150,7 @@ namespace GameTests
             EnemyBase robot = Still("enemyRobot", new Vector3(0f, 6f, 10f));
             robot.minAttack = robot.maxAttack = 4;
             robot.applyDebuff(EnemyBase.Debuff.CHAOS, 5f);
-            Event(robot, "GenerateAttackBullet");
+            Attack(robot);
             Assert.Empty(StageManager.Instance.bulletList);
             Assert.Equal(robot.maxHP - 6, robot.HP);
         }

@@ -135,12 +135,13 @@ namespace GameTests
             }
         }
 
-        // Batted straight up and left to bullets, the cat dies: the continue popup opens over the frozen
-        // run; giving up there ends the run to the result scene.
+        // Batted straight up and left to bullets, the clock held, the cat dies: the continue popup opens
+        // over the frozen run; giving up there ends the run to the result scene.
         [Fact]
         public void HpZeroOpensTheContinuePopupAndGivingUpEndsTheRun()
         {
             Field.FirstGame();
+            TimeIndicator.Instance.PauseCountDown();
             for (int i = 0; i < 80 && PlayerCtrl.Instance.hp > 0; i++)
             {
                 TestGame.Run("swipe 540 560 540 1200", "step 150");
