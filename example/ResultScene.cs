@@ -18,7 +18,7 @@ namespace Example
             Transform canvas = Kit.UI("Canvas").transform;
             canvas.gameObject.AddComponent<Canvas>();
             GameObject panel = Kit.UI("PanelResult", canvas);
-            panel.AddComponent<Animator>();
+            Kit.Animator(panel.transform, "", ResultController());
             EndlessResultUI result = panel.AddComponent<EndlessResultUI>();
             BallPanel(canvas);
             Popup(canvas, result);
@@ -26,6 +26,33 @@ namespace Example
             ResultPanel(panel.transform, result, board);
             Overlays(canvas);
             ShareComic(result);
+        }
+
+        // The result's clips: InitiateUI plays Result_ComeOut, whose end starts the count; the count's end
+        // (Trigger_FinishCounting) tests the best; a new best switches the best wave; the cat's cheer or
+        // fever then enables the buttons. From the cat, skipping the double (Trigger_GiveUpDoule) adds up
+        // the coins and enables the buttons, or the ad's Trigger_DoubleTheMoney doubles them first and the
+        // double's count gives up. A loss sets Trigger_GiveUpDoule with the count's end: its cat is cut
+        // short and goes on to add up the coins.
+        private static RuntimeAnimatorController ResultController()
+        {
+            return new RuntimeAnimatorController().AddState("Idle")
+                .AddState("Result_ComeOut", Kit.Clip(1f, Kit.Event(1f, "StartCounting")))
+                .AddState("Result_FinishCounting", Kit.Clip(0.5f, Kit.Event(0.5f, "TestNewBest")))
+                .AddState("Result_NewBest", Kit.Clip(1f, Kit.Event(0.5f, "SwitchBestWaveNumber")))
+                .AddState("Result_CatCheer", Kit.Clip(1f, Kit.Event(1f, "EnablePanelButtons")))
+                .AddState("Result_CatFever", Kit.Clip(1f, Kit.Event(1f, "EnablePanelButtons")))
+                .AddState("Result_DoubleTheMoney", Kit.Clip(0.5f, Kit.Event(0.5f, "DoubleTheMoney")))
+                .AddState("Result_AddUpCoin", Kit.Clip(1f, Kit.Event(0.5f, "AddUpCoin"), Kit.Event(1f, "EnablePanelButtons")))
+                .AddTransition("Trigger_FinishCounting", "Result_FinishCounting", "Result_ComeOut")
+                .AddTransition("Trigger_NewBest", "Result_NewBest", "Result_FinishCounting")
+                .AddTransition("Trigger_CatCheer", "Result_CatCheer", "Result_FinishCounting")
+                .AddTransition("Trigger_CatFever", "Result_CatFever", "Result_NewBest")
+                .AddTransition("Trigger_DoubleTheMoney", "Result_DoubleTheMoney", "Result_CatCheer")
+                .AddTransition("Trigger_DoubleTheMoney", "Result_DoubleTheMoney", "Result_CatFever")
+                .AddTransition("Trigger_GiveUpDoule", "Result_AddUpCoin", "Result_CatCheer")
+                .AddTransition("Trigger_GiveUpDoule", "Result_AddUpCoin", "Result_CatFever")
+                .AddTransition("Trigger_GiveUpDoule", "Result_AddUpCoin", "Result_DoubleTheMoney");
         }
 
         // EndlessResultUI's children; AwardControl finds CoinText and ShopButton three levels up from an award.
@@ -47,7 +74,9 @@ namespace Example
             PanelButton(tr, "OKButton", result, "onOKButtonPressed");
             Kit.Text(tr, "OKButton/Text");
             PanelButton(tr, "ShareButton", result, "onShareButtonPressed");
-            PanelButton(tr, "ShopButton", result, "onShopButtonPressed").gameObject.AddComponent<Animator>();
+            PanelButton(tr, "ShopButton", result, "onShopButtonPressed");
+            // A fragment that leaves to the shop plays the button's Scale.
+            Kit.Animator(tr, "ShopButton", new RuntimeAnimatorController().AddState("Idle").AddState("Scale", Kit.Clip(0.5f)));
             Kit.Path(tr, "RankingButtonBase");
             PanelButton(tr, "RankingButton", result, "onRankingButtonPressed").onClick.AddPersistentListener(board, "ShowPanel", "result");
 
@@ -68,7 +97,12 @@ namespace Example
                 {
                     GameObject award = Kit.Path(chest.transform, "Award" + p);
                     award.AddComponent<Image>();
-                    award.AddComponent<Animator>();
+                    // A prize pops out of its chest (which scales), shows its number and flies off: the
+                    // coins (always the first slot) to the coin count, the fragments to the shop.
+                    Kit.Animator(chest.transform, "Award" + p, new RuntimeAnimatorController().AddState("Idle")
+                        .AddState("ShowUp", Kit.Clip(2.5f, Kit.Event(0f, "ChestScale"), Kit.Event(0.5f, "ShowNumber"),
+                            Kit.Event(2.5f, p == 1 ? "LeaveToCoin" : "LeaveToShop")))
+                        .AddTransition("Trigger_ShowUp", "ShowUp"));
                     award.AddComponent<AwardControl>();
                     Kit.Text(award.transform, "Num");
                 }
@@ -112,7 +146,9 @@ namespace Example
         private static void Popup(Transform canvas, EndlessResultUI result)
         {
             Transform tr = Kit.UI("Panel_Popup", canvas).transform;
-            tr.gameObject.AddComponent<Animator>();
+            // Skipping the double or the ad's reward hides it: its clip ends with it inactive.
+            Kit.Animator(tr, "", new RuntimeAnimatorController().AddState("Idle")
+                .AddState("Hide", Kit.Clip(0.3f).Active("", 0.3f, false)).AddTransition("TriggerHide", "Hide"));
             Kit.Text(tr, "Text");
             Kit.Text(tr, "Desc1");
             Kit.Text(tr, "Desc2");
@@ -188,6 +224,18 @@ namespace Example
         {
             Transform tr = Kit.Obj("ShareScene").transform;
             ShareSceneController share = tr.gameObject.AddComponent<ShareSceneController>();
+            // Its animator, beside the controller: the comic starts at once (TakeScreenShotCoroutine);
+            // each panel caught (share1..share4) clicks the camera, and share5 fills in the result.
+            tr.gameObject.AddComponent<AnimeEventReceiver>();
+            share.shareAnimator = Kit.Animator(tr, "", new RuntimeAnimatorController()
+                .AddState("Start", Kit.Clip(0.4f, Kit.Event(0f, "TakeScreenShotCoroutine")))
+                .AddState("share1", Kit.Clip(0.4f, Kit.Event(0f, "CameraSound")))
+                .AddState("share2", Kit.Clip(0.4f, Kit.Event(0f, "CameraSound")))
+                .AddState("share3", Kit.Clip(0.4f, Kit.Event(0f, "CameraSound")))
+                .AddState("share4", Kit.Clip(0.4f, Kit.Event(0f, "CameraSound")))
+                .AddState("share5", Kit.Clip(1f, Kit.Event(0f, "SetCanvas")))
+                .AddTransition("share1", "share1").AddTransition("share2", "share2").AddTransition("share3", "share3")
+                .AddTransition("share4", "share4").AddTransition("share5", "share5"));
             share.endlessResult = result;
             for (int i = 1; i <= 3; i++)
             {
@@ -221,7 +269,6 @@ namespace Example
 
             Transform ui = Kit.UI("Canvas_share", tr).transform;
             ui.gameObject.AddComponent<Canvas>();
-            share.shareAnimator = ui.gameObject.AddComponent<Animator>();
             share.comic1 = Kit.Add<RawImage>(ui, "Comic1");
             share.comic2 = Kit.Add<RawImage>(ui, "Comic2");
             share.comic3 = Kit.Add<RawImage>(ui, "Comic3");

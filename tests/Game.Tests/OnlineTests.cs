@@ -158,7 +158,7 @@ namespace GameTests
             Play.FirstGame();
             TestGame.Run("press UI/ScreenUI_Canvas/Pause/Pause", "press DialogIndicator/DialogBg/ButtonNo", "step 30");
             Play.Retire();
-            TestGame.Run("call ShareScene TakeScreenShotCoroutine", "step 300");
+            TestGame.Run("step 300");
             ShareSceneController share = GameObject.Find("ShareScene").GetComponent<ShareSceneController>();
             foreach (RawImage comic in new[] { share.comic1, share.comic2, share.comic3, share.comic4 })
             {
