@@ -186,8 +186,6 @@ public class ShareSceneController : MonoBehaviour {
 				// A pivot of 0.5,0.5 centres the sprite on the share image.
 				Sprite shareSprite = Sprite.Create (shareTexture, new Rect (0, 0, shareTexture.width, shareTexture.height), new Vector2 (0.5f, 0.5f));
 				this.shareImg.sprite = shareSprite;
-				// The result UI opens without the box once the share image is built.
-				FadeToResult (false);
 		}
 		private void SetCanvas () {
 				this.waveText.text = Common.CovertIntToString (Game.instance.endlessResult, 2);
@@ -202,8 +200,7 @@ public class ShareSceneController : MonoBehaviour {
 		}
 
 		/// <summary>
-		/// Both Start and the end of the comic sequence show the result through here, with showBox
-		/// only true for a TianTi challenge.
+		/// Start shows the result through here, with showBox only true for a TianTi challenge.
 		/// </summary>
 		private void FadeToResult (bool showBox = false) {
 				endlessResult.InitiateUI (showBox);

@@ -15,8 +15,7 @@ namespace GameTests
 
         // Wave 4 is a checkpoint, so reaching it wins the run: two of the three chests are drawn and what
         // they hold is granted, waves and coins count up, the coins are credited once, the ad doubles them
-        // and OK goes home. The share comic, once done, opens the result again (ShareSceneController.cs:190)
-        // and so credits the run's coins and chests once more: the ad's coins are counted from there.
+        // and OK goes home.
         [Fact]
         public void AWonRunGrantsTwoChestsCountsUpDoublesTheCoinsAndGoesHome()
         {
@@ -41,19 +40,17 @@ namespace GameTests
             Assert.Equal("03", TestGame.Text("PanelResult/CurrentWave"));
             Assert.Equal(stage.ToString("000000"), TestGame.Text("PanelResult/coin_Num"));
 
-            TestGame.Run("step 330");
-            int credited = Game.instance.getUserCoin();
-            TestGame.Run("press Panel_Popup/Ok", "step 100");
-            Assert.Equal(credited + stage, Game.instance.getUserCoin());
+            TestGame.Run("step 330", "press Panel_Popup/Ok", "step 100");
+            Assert.Equal(coins + chestCoins + 2 * stage, Game.instance.getUserCoin());
             Assert.Equal((2 * stage).ToString("000000"), TestGame.Text("PanelResult/coin_Num"));
 
             TestGame.Run("press PanelResult/OKButton", "step 200");
             Assert.Equal("StageSelectScene", Application.loadedLevelName);
-            Assert.Equal(credited + stage, Game.instance.getUserCoin());
+            Assert.Equal(coins + chestCoins + 2 * stage, Game.instance.getUserCoin());
         }
 
         // A run ended at wave 1 has no wave to count: the count ends at 00 with the run's coins, which are
-        // credited once, and on a loss adding them up enables OK (pressed before the share comic is done).
+        // credited once, and on a loss adding them up enables OK.
         [Fact]
         public void ARunEndedAtWaveOneCountsToZeroAndCreditsItsCoinsOnce()
         {
@@ -68,7 +65,7 @@ namespace GameTests
 
             Assert.Equal("00", TestGame.Text("PanelResult/CurrentWave"));
             Assert.Equal(stage.ToString("000000"), TestGame.Text("PanelResult/coin_Num"));
-            TestGame.Run("press PanelResult/OKButton", "step 200");
+            TestGame.Run("step 300", "press PanelResult/OKButton", "step 200");
             Assert.Equal("StageSelectScene", Application.loadedLevelName);
             Assert.Equal(coins + stage, Game.instance.getUserCoin());
         }
