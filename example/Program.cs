@@ -4,7 +4,7 @@
 //   tap X Y                  tap the screen at (X, Y)
 //   swipe X1 Y1 X2 Y2        swipe from (X1, Y1) to (X2, Y2)
 //   press PATH               press the button at an object path (runs its onClick)
-//   call PATH METHOD [ARG]   call a method on an object by name, as messages and animation events do
+//   call PATH METHOD [ARG]   call a method on an object by name, as a message that no tap and no clip sends
 //   step N                   run N frames (60 a second)
 //   quit
 // With no input at all it taps the title and runs on for a few seconds.
