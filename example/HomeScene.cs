@@ -351,6 +351,11 @@ namespace Example
             LogoutButton logout = Kit.Add<LogoutButton>(panel.transform, "Logout");
             Kit.Button(panel.transform, "Logout", logout, "Logout");
             Kit.Button(panel.transform, "Staff", config, "StaffButtonPressed");
+            foreach (string name in new[] { "Music", "Sound", "Tutorial" })
+            {
+                Kit.Button(panel.transform, name, config, name + "SwitchPressed");
+                Kit.Add<Image>(panel.transform, name + "/Off");
+            }
             Kit.Button(panel.transform, "Close", config, "DeactivePanel");
             return panel;
         }

@@ -24,8 +24,12 @@ public class HeaderCoinIndicator : MonoBehaviour
     private int step;
     private bool paused;
 
+    /// <summary>
+    /// It starts from what the player holds of its type.
+    /// </summary>
     protected virtual void Awake()
     {
+        current = target = Balance();
         ShowNumber();
     }
 
@@ -74,23 +78,23 @@ public class HeaderCoinIndicator : MonoBehaviour
     /// </summary>
     public void Refresh()
     {
+        Set(Balance());
+    }
+
+    private int Balance()
+    {
         switch (indicatorType)
         {
-            case IndicatorType.Coin:
-                Set(Game.instance.getUserCoin());
-                break;
             case IndicatorType.Stamina:
-                Set(Game.instance.getRealStamina());
-                break;
+                return Game.instance.getRealStamina();
             case IndicatorType.Ruby:
-                Set(Game.instance.getUserRuby());
-                break;
+                return Game.instance.getUserRuby();
             case IndicatorType.Revive:
-                Set(Game.instance.getUserRevive());
-                break;
+                return Game.instance.getUserRevive();
             case IndicatorType.TimeRevive:
-                Set(Game.instance.getUserTimeReviveCount());
-                break;
+                return Game.instance.getUserTimeReviveCount();
+            default:
+                return Game.instance.getUserCoin();
         }
     }
 

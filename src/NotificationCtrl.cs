@@ -46,10 +46,11 @@ public class NotificationCtrl : MonoBehaviour {
 
 	/// <summary>
 	/// Passes itself as the close callback, so closing one dialog shows the next one until the
-	/// queue is empty.
+	/// queue is empty; the unlock notices follow.
 	/// </summary>
 	public void DisplayNotification() {
 		if (popupNotificationQueue.Count == 0) {
+			DisplayAchiveNotification ();
 			return;
 		}
 		DialogIndicator.instance.SetDialogTitle ("Mission Complete!");

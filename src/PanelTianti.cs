@@ -46,6 +46,11 @@ public class PanelTianti : MonoBehaviour
         // The panel is hidden by moving it off screen and deactivating its Panel child, not by
         // disabling this object.
         HidePanel();
+        // Back from a ladder result, the home opens on this panel.
+        if (SceneManager.Instance.TiantibackToHomeScene) {
+            SceneManager.Instance.TiantibackToHomeScene = false;
+            ShowPanel();
+        }
     }
 
 	public void ShowPanel() 

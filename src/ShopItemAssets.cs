@@ -74,7 +74,7 @@ public class ShopItemAssets : IStoreAssets
             {
                 string prev = lv > 1 ? ballItemId + "_lv_" + (lv - 1) : "";
                 string next = lv < MAX_BALL_LEVEL ? ballItemId + "_lv_" + (lv + 1) : "";
-                goods.Add(new UpgradeVG(ballItemId, next, prev, nameKey, "Lv." + lv, ballItemId + "_lv_" + lv,
+                goods.Add(new UpgradeVG(ballItemId, next, prev, nameKey, "Lv." + (lv + 1), ballItemId + "_lv_" + lv,
                     new PurchaseWithVirtualItem(COIN_ID, BALL_PRICE_ENDLESS[id, lv])));
             }
         }

@@ -152,6 +152,23 @@ namespace GameTests
             Assert.False(NotificationCtrl.Instance.hasNotification());
         }
 
+        // A new best that reaches a ball's unlock (wave 11) queues its notice; home shows it after the
+        // mission notices, and closing it ends the chain.
+        [Fact]
+        public void AnUnlockNoticeShowsAtHomeAndTheChainEnds()
+        {
+            Home();
+            PlayerData data = Game.instance.playerData;
+            data.stageUnlocked[data.catId] = 10;
+            NotificationCtrl.Instance.AddAchiveNotification(data.stageCleared[data.catId], 10);
+            TestGame.Run(Footer + "Powerup", Footer + "Home");
+
+            Assert.Equal(LocalizationManager.dictionary["drill_cat"], TestGame.Text(Dialog + "ScrollPanel/DialogText2/Line2"));
+            TestGame.Run("press " + Dialog + "ButtonOk", "step 30");
+            Assert.False(Shown("DialogIndicator"));
+            Assert.False(NotificationCtrl.Instance.hasNotification());
+        }
+
         private static MissionDTO Mission(int id, string title)
         {
             MissionDTO m = new MissionDTO();

@@ -66,6 +66,19 @@ namespace GameTests
             Assert.True(Game.instance.isWin);
         }
 
+        // Back from a ladder result, home opens on the ladder panel, once.
+        [Fact]
+        public void AfterALadderResultHomeOpensOnTheLadderPanel()
+        {
+            ModeSteps.Home(p => p.stageCleared[0] = 1);
+            Enter();
+            ModeSteps.ClearWave();
+            TestGame.Run("step 300", "press DialogIndicator/DialogBg/ButtonNo", "step 300", "press PanelResult/OKButton", "step 200");
+            Assert.Equal("StageSelectScene", Application.loadedLevelName);
+            Assert.NotNull(GameObject.Find("PanelTianti/Panel"));
+            Assert.False(SceneManager.Instance.TiantibackToHomeScene);
+        }
+
         // A score goes to the server only when it beats the best submitted for any cat of this player.
         [Fact]
         public void AScoreIsSubmittedOnlyAboveTheBestSubmittedForAnyCat()

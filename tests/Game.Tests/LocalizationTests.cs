@@ -38,7 +38,7 @@ namespace GameTests
             TestGame.Run("press Footer/Powerup", "press Panel_ball/Balls/Ball4", "press PanelUpgradeConfirm/Ok", "step 200");
             Transform dialog = DialogIndicator.instance.transform;
             Assert.Equal("升级成功", dialog.Find("DialogBg/TitleText").GetComponent<Text>().text);
-            Assert.Equal("火箭猫球 已升级到 Lv.1！", dialog.Find("DialogBg/ScrollPanel/DialogText").GetComponent<Text>().text);
+            Assert.Equal("火箭猫球 已升级到 Lv.2！", dialog.Find("DialogBg/ScrollPanel/DialogText").GetComponent<Text>().text);
 
             Assert.Equal("a 已升级到 b！", LocalizationManager.GetReplacableString("ball_upgraded", "a", "b", "c"));
             Assert.Equal("a 已升级到 %s！", LocalizationManager.GetReplacableString("ball_upgraded", "a"));

@@ -39,5 +39,25 @@ namespace GameTests
             Assert.Equal(0, third.GetSelectCatId());
             Assert.False(third.HasKey("difficulty"));
         }
+
+        // The settings' music switch mutes at once and is still muted after a restart; the tutorial
+        // switch brings the tutorials back when the next run starts.
+        [Fact]
+        public void TheMusicSwitchMutesAtOnceAndTheTutorialSwitchBringsTheTutorialsBack()
+        {
+            HomeTests.Home();
+            Game.instance.playerData.tutorialDone[0] = true;
+            TestGame.Run("press GameUI/Canvas/Header/Config", "press GameUI/Canvas/Panel_config/Music");
+            Assert.True(AudioManager.Instance.bgmMuted);
+            Assert.False(AudioManager.Instance.sfxMuted);
+
+            TestGame.Run("press GameUI/Canvas/Panel_config/Tutorial", "press GameUI/Canvas/Panel_config/Close",
+                "press GameUI/Canvas/Footer/Stage", "step 5");
+            Assert.False(Game.instance.playerData.tutorialDone[0]);
+            Assert.False(Game.instance.playerData.settingTutorialOn);
+
+            TestGame.Restart();
+            Assert.True(AudioManager.Instance.bgmMuted);
+        }
     }
 }
