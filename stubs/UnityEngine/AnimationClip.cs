@@ -20,11 +20,6 @@ namespace UnityEngine
 
         public float length { get; set; }
 
-        public AnimationEvent[] events
-        {
-            get { return m_Cues.FindAll(c => c.evt != null).ConvertAll(c => c.evt).ToArray(); }
-        }
-
         public void AddEvent(AnimationEvent evt)
         {
             Add(new Cue { time = evt.time, evt = evt });

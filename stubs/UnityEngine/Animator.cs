@@ -32,8 +32,8 @@ namespace UnityEngine
         private float m_Speed = 1f;
         private bool m_Entered;
         private RuntimeAnimatorController.State m_Current;
-        private AnimationClip.Cue[] m_Events = new AnimationClip.Cue[0];
-        private int m_NextEvent;
+        private AnimationClip.Cue[] m_Cues = new AnimationClip.Cue[0];
+        private int m_NextCue;
         private int m_Entries;
 
         public RuntimeAnimatorController runtimeAnimatorController
@@ -138,7 +138,7 @@ namespace UnityEngine
             m_Floats.Clear();
             m_Entered = false;
             m_Current = null;
-            m_Events = new AnimationClip.Cue[0];
+            m_Cues = new AnimationClip.Cue[0];
             m_State = "Base Layer.Idle";
             m_StateTime = 0f;
             m_Entries++;
@@ -151,12 +151,12 @@ namespace UnityEngine
             m_State = "Base Layer." + state;
             m_Current = m_Controller != null ? m_Controller.Find(state) : null;
             AnimationClip clip = m_Current != null ? m_Current.clip : null;
-            m_Events = clip != null ? clip.cues : new AnimationClip.Cue[0];
+            m_Cues = clip != null ? clip.cues : new AnimationClip.Cue[0];
             m_StateTime = clip != null ? normalizedTime * clip.length : normalizedTime;
-            m_NextEvent = 0;
-            while (m_NextEvent < m_Events.Length && m_Events[m_NextEvent].time < m_StateTime)
+            m_NextCue = 0;
+            while (m_NextCue < m_Cues.Length && m_Cues[m_NextCue].time < m_StateTime)
             {
-                m_NextEvent++;
+                m_NextCue++;
             }
         }
 
@@ -181,9 +181,9 @@ namespace UnityEngine
             float dt = m_UpdateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
             m_StateTime += dt * m_Speed;
             int entry = m_Entries;
-            while (m_NextEvent < m_Events.Length && m_Events[m_NextEvent].time <= m_StateTime)
+            while (m_NextCue < m_Cues.Length && m_Cues[m_NextCue].time <= m_StateTime)
             {
-                AnimationClip.Cue cue = m_Events[m_NextEvent++];
+                AnimationClip.Cue cue = m_Cues[m_NextCue++];
                 if (cue.evt != null)
                 {
                     Fire(cue.evt);

@@ -24,11 +24,6 @@ namespace UnityEngine
         internal readonly List<State> states = new List<State>();
         internal readonly List<Transition> transitions = new List<Transition>();
 
-        public AnimationClip[] animationClips
-        {
-            get { return states.FindAll(s => s.clip != null).ConvertAll(s => s.clip).ToArray(); }
-        }
-
         // A state that plays clip; when the clip ends it goes on to next (to itself: it loops; null: it stays).
         // The first state added is the default one.
         public RuntimeAnimatorController AddState(string name, AnimationClip clip = null, string next = null)
