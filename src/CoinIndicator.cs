@@ -12,10 +12,13 @@ public class CoinIndicator : HeaderCoinIndicator
         }
     }
 
+    /// <summary>
+    /// A stage starts with no coins picked up, whatever the player holds.
+    /// </summary>
     protected override void Awake()
     {
         _instance = this;
-        base.Awake();
+        Reset();
     }
 
     /// <summary>

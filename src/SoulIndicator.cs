@@ -12,9 +12,12 @@ public class SoulIndicator : HeaderCoinIndicator
         }
     }
 
+    /// <summary>
+    /// A stage starts with no souls collected, whatever the player holds.
+    /// </summary>
     protected override void Awake()
     {
         _instance = this;
-        base.Awake();
+        Set(0, 0);
     }
 }

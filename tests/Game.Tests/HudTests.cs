@@ -1,4 +1,5 @@
 using System.Linq;
+using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -42,14 +43,17 @@ namespace GameTests
             Assert.Equal("10", Field.Text("TimeIndicator/CountDown"));
         }
 
-        // A run started at the boss wave: its banner and 90 s, then one marker over the boss's bar.
+        // A run started at the boss wave: its banner and 90 s, then one marker over the boss's bar. The souls
+        // counted start at 0, whatever coins the player holds.
         [Fact]
         public void ABossWaveShowsItsBannerAndOneBossMarker()
         {
             TestGame.Start();
             TestGame.Run("tap 540 960", "step 200", "tap 540 960");
             Game.instance.jumpLevel[0] = 10;
+            StoreInventory.GiveItem("currency_coin", 300);
             TestGame.Run("press Comic/SkipButton", "step 200");
+            Assert.Equal("0", Field.Text("SoulIndicator"));
             Assert.Equal("10", Field.Text("WaveIndicator/BossWave/Text"));
             Assert.Equal("90", Field.Text("TimeIndicator/CountDown"));
             TestGame.Run("step 150");
