@@ -94,7 +94,8 @@ namespace Example
             return new AnimationEvent { time = time, functionName = function, intParameter = parameter };
         }
 
-        // The clip's Is Active key: at time it sets the object at path under the animator's ("" for its own) active or not.
+        // The clip's Is Active key: at time it sets the object at path under the animator's ("" for its own, "../" first
+        // for a sibling's) active or not.
         public static AnimationClip Active(this AnimationClip clip, string path, float time, bool active)
         {
             clip.SetCurve(path, typeof(GameObject), "m_IsActive", new AnimationCurve(new Keyframe(time, active ? 1f : 0f)));

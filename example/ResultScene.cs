@@ -30,18 +30,18 @@ namespace Example
 
         // The result's clips: InitiateUI plays Result_ComeOut, whose end starts the count; the count's end
         // (Trigger_FinishCounting) tests the best; a new best switches the best wave; the cat's cheer or
-        // fever then enables the buttons. From the cat, skipping the double (Trigger_GiveUpDoule) adds up
-        // the coins and enables the buttons, or the ad's Trigger_DoubleTheMoney doubles them first and the
-        // double's count gives up. A loss sets Trigger_GiveUpDoule with the count's end: its cat is cut
-        // short and goes on to add up the coins.
+        // fever then enables the buttons and brings in the double popup. From the cat, skipping the double
+        // (Trigger_GiveUpDoule) adds up the coins and enables the buttons, or the ad's Trigger_DoubleTheMoney
+        // doubles them first and the double's count gives up. A loss sets Trigger_GiveUpDoule with the count's
+        // end: its cat is cut short, with no popup, and goes on to add up the coins.
         private static RuntimeAnimatorController ResultController()
         {
             return new RuntimeAnimatorController().AddState("Idle")
                 .AddState("Result_ComeOut", Kit.Clip(1f, Kit.Event(1f, "StartCounting")))
                 .AddState("Result_FinishCounting", Kit.Clip(0.5f, Kit.Event(0.5f, "TestNewBest")))
                 .AddState("Result_NewBest", Kit.Clip(1f, Kit.Event(0.5f, "SwitchBestWaveNumber")))
-                .AddState("Result_CatCheer", Kit.Clip(1f, Kit.Event(1f, "EnablePanelButtons")))
-                .AddState("Result_CatFever", Kit.Clip(1f, Kit.Event(1f, "EnablePanelButtons")))
+                .AddState("Result_CatCheer", Kit.Clip(1f, Kit.Event(1f, "EnablePanelButtons")).Active("../Panel_Popup", 1f, true))
+                .AddState("Result_CatFever", Kit.Clip(1f, Kit.Event(1f, "EnablePanelButtons")).Active("../Panel_Popup", 1f, true))
                 .AddState("Result_DoubleTheMoney", Kit.Clip(0.5f, Kit.Event(0.5f, "DoubleTheMoney")))
                 .AddState("Result_AddUpCoin", Kit.Clip(1f, Kit.Event(0.5f, "AddUpCoin"), Kit.Event(1f, "EnablePanelButtons")))
                 .AddTransition("Trigger_FinishCounting", "Result_FinishCounting", "Result_ComeOut")
@@ -146,7 +146,9 @@ namespace Example
         private static void Popup(Transform canvas, EndlessResultUI result)
         {
             Transform tr = Kit.UI("Panel_Popup", canvas).transform;
-            // Skipping the double or the ad's reward hides it: its clip ends with it inactive.
+            tr.gameObject.SetActive(false);
+            // The result's cat brings it in on a win; skipping the double or the ad's reward hides it: its clip ends
+            // with it inactive.
             Kit.Animator(tr, "", new RuntimeAnimatorController().AddState("Idle")
                 .AddState("Hide", Kit.Clip(0.3f).Active("", 0.3f, false)).AddTransition("TriggerHide", "Hide"));
             Kit.Text(tr, "Text");

@@ -190,7 +190,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Transform target = cue.path == "" ? transform : transform.Find(cue.path);
+                    Transform target = cue.path == "" ? transform
+                        : cue.path.StartsWith("../") ? transform.parent.Find(cue.path.Substring(3)) : transform.Find(cue.path);
                     if (target != null)
                     {
                         target.gameObject.SetActive(cue.active);

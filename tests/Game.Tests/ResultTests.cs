@@ -50,7 +50,7 @@ namespace GameTests
         }
 
         // A run ended at wave 1 has no wave to count: the count ends at 00 with the run's coins, which are
-        // credited once, and on a loss adding them up enables OK.
+        // credited once, and on a loss adding them up enables OK, with no offer to double them.
         [Fact]
         public void ARunEndedAtWaveOneCountsToZeroAndCreditsItsCoinsOnce()
         {
@@ -65,7 +65,9 @@ namespace GameTests
 
             Assert.Equal("00", TestGame.Text("PanelResult/CurrentWave"));
             Assert.Equal(stage.ToString("000000"), TestGame.Text("PanelResult/coin_Num"));
-            TestGame.Run("step 300", "press PanelResult/OKButton", "step 200");
+            TestGame.Run("step 300");
+            Assert.Null(GameObject.Find("Panel_Popup"));
+            TestGame.Run("press PanelResult/OKButton", "step 200");
             Assert.Equal("StageSelectScene", Application.loadedLevelName);
             Assert.Equal(coins + stage, Game.instance.getUserCoin());
         }
