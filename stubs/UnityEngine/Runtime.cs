@@ -543,6 +543,7 @@ namespace UnityEngine
             }
             if (Time.timeScale > 0f)
             {
+                CallAll("FixedUpdate");
                 Triggers.Run();
             }
             CallAll("Update");
@@ -554,6 +555,7 @@ namespace UnityEngine
                 a.Tick();
             }
             CallAll("LateUpdate");
+            CallAll("OnGUI");
             Coroutine.Run(true);
             ProcessDestroys();
             RunLoads();

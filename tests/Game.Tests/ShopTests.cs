@@ -44,7 +44,8 @@ namespace GameTests
             Assert.False(HomeTests.Shown("GameUI/Canvas/Panel_ball/Processing"));
         }
 
-        // Five upgrades take rows 1-5 of the costs and raise exp to 5; a sixth is refused.
+        // Five upgrades take rows 1-5 of the costs and raise exp to 5; a sixth is refused. At level 1 the confirmation
+        // shows the next skill number by its arrow and pulses the level's star.
         [Fact]
         public void UpgradesRaiseTheStarUpToFive()
         {
@@ -60,6 +61,17 @@ namespace GameTests
                 fragments -= Costs(4, lv).fragment;
                 Assert.Equal(coins, Balance("currency_coin"));
                 Assert.Equal(fragments, Balance("rocket_fragment"));
+                if (lv == 1)
+                {
+                    TestGame.Run("press " + Balls + "4", "step 1");
+                    PanelUpgradeConfirm confirm = PanelUpgradeConfirm.Instance;
+                    Assert.True(confirm.skillArrows[0].gameObject.activeInHierarchy);
+                    Assert.Equal("2", confirm.skillArrows[0].text);
+                    Image star = confirm.starsRoot.GetComponentsInChildren<Image>()[1];
+                    float alpha = star.color.a;
+                    TestGame.Run("step 10", "press GameUI/Canvas/PanelUpgradeConfirm/Cancel", "step 60");
+                    Assert.NotEqual(alpha, star.color.a);
+                }
             }
             Assert.Equal("MAX", TestGame.Text(Balls + "4/Fragment"));
 
