@@ -24,11 +24,11 @@ public class DailyMissionItem : MonoBehaviour
             return;
         }
         DailyMission mission = info.dailyMission[index];
-        int progress = Mathf.Min(info.count[index], mission.condition);
+        int progress = info.IsClaimed(index) ? mission.condition : Mathf.Min(info.count[index], mission.condition);
         transform.FindChild("Desc").GetComponent<Text>().text = mission.GetDescription();
         transform.FindChild("progressText").GetComponent<Text>().text = progress + "/" + mission.condition;
         string state = "achievement_unfinished";
-        if (info.claimed[index])
+        if (info.IsClaimed(index))
         {
             state = "achievement_got";
         }

@@ -6,19 +6,25 @@ using UnityEngine;
 /// <summary>
 /// Draws the day's missions once per calendar day, counts the reported actions and pays a
 /// finished mission's reward when it is claimed. The state is kept per user in PlayerPrefs as
-/// "yyyyMMdd|ids|counts|claimed".
+/// "yyyyMMdd|ids|counts"; a claimed mission's count is CLAIMED, below any condition, so a count
+/// that has reached its condition always marks a reward still to claim.
 /// </summary>
 public class DailyMissionManager
 {
     private const int MISSIONS_PER_DAY = 3;
     private const string PREF_KEY = "daily_mission";
+    private const int CLAIMED = -1;
 
     public class DailyMissionInfo
     {
         public string date;
         public DailyMission[] dailyMission;
         public int[] count;
-        public bool[] claimed;
+
+        public bool IsClaimed(int index)
+        {
+            return count[index] == CLAIMED;
+        }
     }
 
     private static DailyMissionManager _instance;
@@ -57,7 +63,7 @@ public class DailyMissionManager
         bool changed = false;
         for (int i = 0; i < info.dailyMission.Length; i++)
         {
-            if (info.dailyMission[i].type != type || info.claimed[i] || info.count[i] >= info.dailyMission[i].condition)
+            if (info.dailyMission[i].type != type || info.IsClaimed(i) || info.count[i] >= info.dailyMission[i].condition)
             {
                 continue;
             }
@@ -88,7 +94,7 @@ public class DailyMissionManager
     public bool CanClaim(int index)
     {
         DailyMissionInfo info = LoadToday();
-        return !info.claimed[index] && info.count[index] >= info.dailyMission[index].condition;
+        return info.count[index] >= info.dailyMission[index].condition;
     }
 
     /// <summary>
@@ -99,11 +105,11 @@ public class DailyMissionManager
     {
         DailyMissionInfo info = LoadToday();
         DailyMission mission = info.dailyMission[index];
-        if (info.claimed[index] || info.count[index] < mission.condition)
+        if (info.count[index] < mission.condition)
         {
             return false;
         }
-        info.claimed[index] = true;
+        info.count[index] = CLAIMED;
         Save(info);
         PlayerPrefs.Save();
 
@@ -150,7 +156,6 @@ public class DailyMissionManager
         info.date = date;
         info.dailyMission = new DailyMission[n];
         info.count = new int[n];
-        info.claimed = new bool[n];
         for (int i = 0; i < n; i++)
         {
             int pick = UnityEngine.Random.Range(0, pool.Count);
@@ -164,14 +169,13 @@ public class DailyMissionManager
     {
         string text = PlayerPrefs.GetString(Commonfunction.GetPrefKey(PREF_KEY), string.Empty);
         string[] parts = text.Split('|');
-        if (parts.Length != 4)
+        if (parts.Length != 3)
         {
             return null;
         }
         string[] ids = parts[1].Split(',');
         string[] counts = parts[2].Split(',');
-        string[] claimed = parts[3].Split(',');
-        if (counts.Length != ids.Length || claimed.Length != ids.Length)
+        if (counts.Length != ids.Length)
         {
             return null;
         }
@@ -179,7 +183,6 @@ public class DailyMissionManager
         info.date = parts[0];
         info.dailyMission = new DailyMission[ids.Length];
         info.count = new int[ids.Length];
-        info.claimed = new bool[ids.Length];
         for (int i = 0; i < ids.Length; i++)
         {
             int id;
@@ -192,7 +195,6 @@ public class DailyMissionManager
             {
                 return null;
             }
-            info.claimed[i] = claimed[i] == "1";
         }
         return info;
     }
@@ -201,14 +203,12 @@ public class DailyMissionManager
     {
         string[] ids = new string[info.dailyMission.Length];
         string[] counts = new string[ids.Length];
-        string[] claimed = new string[ids.Length];
         for (int i = 0; i < ids.Length; i++)
         {
             ids[i] = info.dailyMission[i].id.ToString();
             counts[i] = info.count[i].ToString();
-            claimed[i] = info.claimed[i] ? "1" : "0";
         }
-        string text = info.date + "|" + string.Join(",", ids) + "|" + string.Join(",", counts) + "|" + string.Join(",", claimed);
+        string text = info.date + "|" + string.Join(",", ids) + "|" + string.Join(",", counts);
         PlayerPrefs.SetString(Commonfunction.GetPrefKey(PREF_KEY), text);
     }
 }

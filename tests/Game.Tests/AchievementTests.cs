@@ -98,7 +98,7 @@ namespace GameTests
         }
 
         // Today's three missions are drawn once and kept; reports advance them up to their goal; a done
-        // one is claimed once from its row; a new day draws afresh.
+        // one is claimed once from its row, which puts the tab's badge out; a new day draws afresh.
         [Fact]
         public void DailyMissionsAreDrawnOnceADayAdvanceAndAreClaimedOnce()
         {
@@ -133,6 +133,8 @@ namespace GameTests
             TestGame.Run("press " + row + "0", "step 5");
             Assert.Equal(items + first.rewardNum, Balance(first));
             Assert.Equal(Loc("achievement_got"), TestGame.Text(row + "0/GetText"));
+            Assert.Equal(first.condition + "/" + first.condition, TestGame.Text(row + "0/progressText"));
+            Assert.False(Notify(2));
             TestGame.Run("press " + row + "0", "press " + row + "1", "step 5");
             Assert.Equal(items + first.rewardNum, Balance(first));
 
@@ -141,7 +143,6 @@ namespace GameTests
             info = dm.GetDailyMissionInfo();
             Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), info.date);
             Assert.Equal(new[] { 0, 0, 0 }, info.count);
-            Assert.Equal(new[] { false, false, false }, info.claimed);
         }
 
         private static int Balance(DailyMission m)
