@@ -2011,9 +2011,11 @@ public partial class StageManager : MonoBehaviour
 		
 		Dictionary<int, Queue<EnemyDTO>> dicTable = new Dictionary<int, Queue<EnemyDTO>>();
 		bool isChickGenerated = false;
+		bool hasNonChick = luckyEnemy.Exists(e => !e.PrefabName.StartsWith("enemyChick"));
 		// Keeps adding enemies until their summed Cost reaches capacity. With capacity 12 and
-		// costs of 5, three enemies are added (5, 10, 15) and the total may overshoot.
-		while (capacityScale < capacity)
+		// costs of 5, three enemies are added (5, 10, 15) and the total may overshoot. Chicks
+		// alone give one chick, and no enemy at all gives an empty wave.
+		while (capacityScale < capacity && (hasNonChick || (!isChickGenerated && luckyEnemy.Count > 0)))
 		{
 			// Reuses the rarity weights of the chosen enemies, so a rarer type is queued less
 			// often.
