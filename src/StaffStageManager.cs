@@ -21,15 +21,14 @@ public class StaffStageManager : StageManager {
         Color defaultTintColor = new Color(1, 1, 1, 1);
         GameObject instance = (GameObject)GameObject.Instantiate(LoadManager.LoadEnemyPrefab(prefabName), pos, rot);
         // A level past the table end is clamped to the last entry.
-        if (level >= instance.GetComponent<EnemyBase>().HPMaxTable.Length) {
-            level = instance.GetComponent<EnemyBase>().HPMaxTable.Length - 1;
+        if (level > instance.GetComponent<EnemyBase>().HPMaxTable.Length) {
+            level = instance.GetComponent<EnemyBase>().HPMaxTable.Length;
         }
         instance.GetComponent<EnemyBase>().id = id;
         instance.GetComponent<EnemyBase>().cost = cost;
         instance.GetComponent<EnemyBase>().enemyName = prefabName;
         instance.GetComponent<EnemyBase>().wayFinderIndex = wayFinderIndex;
-        // Tables are read at level - 1, so level must be at least 1; level 0 throws here. A level
-        // clamped to the table length also reads one before the last entry.
+        // Tables are read at level - 1, so level must be at least 1; level 0 throws here.
         instance.GetComponent<EnemyBase>().minAttack = instance.GetComponent<EnemyBase>().minAttackTable[level - 1];
         instance.GetComponent<EnemyBase>().maxAttack = instance.GetComponent<EnemyBase>().maxAttackTable[level - 1];
         instance.GetComponent<EnemyBase>().HP = instance.GetComponent<EnemyBase>().HPMaxTable[level - 1];

@@ -770,9 +770,9 @@ public partial class StageManager : MonoBehaviour
 		EnemyAIBase eai = obj.GetComponent<EnemyAIBase>();
 		// Levels are 1-based into the attack and HP tables, and a level beyond the table is
 		// clamped to the last entry.
-		if (level >= @base.HPMaxTable.Length)
+		if (level > @base.HPMaxTable.Length)
 		{
-			level = @base.HPMaxTable.Length - 1;
+			level = @base.HPMaxTable.Length;
 		}
 		@base.id = id;
 		@base.cost = cost;

@@ -84,10 +84,10 @@ public class TianTiManager : StageManager
         EnemyBase enemyBase = o.GetComponent<EnemyBase>();
         EnemyAIBase enemyAI = o.GetComponent<EnemyAIBase>();
 
-        // Clamps level to Length - 1 because the table reads below use level - 1 as the index.
-        if (level >= o.GetComponent<EnemyBase>().HPMaxTable.Length)
+        // Clamps level to Length because the table reads below use level - 1 as the index.
+        if (level > o.GetComponent<EnemyBase>().HPMaxTable.Length)
         {
-            level = o.GetComponent<EnemyBase>().HPMaxTable.Length - 1;
+            level = o.GetComponent<EnemyBase>().HPMaxTable.Length;
         }
 
         // Replaces the prefab HP table with wave-based values: entry i holds GetHpByWave(i + 1).

@@ -142,6 +142,17 @@ namespace GameTests
             Assert.True(Ball().GetBaseAtk() > 1);
         }
 
+        // An enemy of the tables' last level takes their last entries.
+        [Fact]
+        public void AnEnemyOfTheLastLevelTakesTheLastEntries()
+        {
+            QuietField();
+            EnemyBase robot = StageManager.Instance.CreateEnemy(1, "enemyRobot", new Vector3(0f, 6f, 10f), Quaternion.LookRotation(Vector3.back),
+                1, 3, 6, 0, "", 0).GetComponent<EnemyBase>();
+            Assert.Equal(robot.HPMaxTable[5], robot.HP);
+            Assert.Equal(robot.maxAttackTable[5], robot.maxAttack);
+        }
+
         // A confused enemy's attack hurts itself instead of firing.
         [Fact]
         public void AConfusedEnemysAttackHurtsItself()

@@ -15,6 +15,8 @@ namespace GameTests
             ModeSteps.Home(p => p.stageUnlocked[2] = 31);
             TestGame.Run("press Header/Config", "press Panel_config/Staff", "step 300");
             Assert.Equal("StaffScene", Application.loadedLevelName);
+            EnemyBase last = StageManager.Instance.CreateEnemy(1, "enemyRobot", new Vector3(0f, 6f, 10f), Quaternion.identity, 1, 3, 6, 0, "", 0).GetComponent<EnemyBase>();
+            Assert.Equal(last.HPMaxTable[5], last.HP);
             ModeSteps.ClearWave();
             string[] labels = GameObject.Find("UI/ScreenUI_Canvas/Labels").GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
             Assert.Contains(LocalizationManager.staffDictionary["THOTitle"], labels);
