@@ -204,10 +204,8 @@ public class StaffStageManager : StageManager {
                 }
                 // Row ids must be unique within a wave, or Add throws.
                 waveDto.queueTable.Add(rowId, queue);
-                // The wave is queued once for each row, so a wave with several rows appears in the
-                // queue several times.
-                this.waveWaitingQueue.Enqueue(waveDto);
             }
+            this.waveWaitingQueue.Enqueue(waveDto);
         }
         // The indicator is refreshed once all waves are loaded.
         EndlessWaveIndicator.Instance.UpdateUI();

@@ -1059,8 +1059,8 @@ public partial class StageManager : MonoBehaviour
 					queue.Enqueue(enemyDTO);
 				}
 				waveDTO.queueTable.Add(rowId, queue);
-				waveWaitingQueue.Enqueue(waveDTO);
 			}
+			waveWaitingQueue.Enqueue(waveDTO);
 		}
 		DiscoverAffectedMissions();
 	}
@@ -1715,9 +1715,9 @@ public partial class StageManager : MonoBehaviour
 				
 				
 				waveDTO.queueTable.Add(rowId, queue);
-				
-				waveWaitingQueue.Enqueue(waveDTO);
 			}
+			
+			waveWaitingQueue.Enqueue(waveDTO);
 		}
 		// A jump level above 1 starts the endless run at that wave and drops the stored waves it
 		// skips.

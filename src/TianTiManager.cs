@@ -403,7 +403,6 @@ public class TianTiManager : StageManager
 
     /// <summary>
     /// Loads the stage JSON waves. Z values get +13.5 so they match the random waves' slot offset.
-    /// The same waveDto is enqueued once for each of its rows.
     /// </summary>
     protected override void RefactorEndlessStage()
     {
@@ -467,8 +466,8 @@ public class TianTiManager : StageManager
                     enemyQueue.Enqueue(enemyDto);
                 }
                 waveDto.queueTable.Add(rowId, enemyQueue);
-                waveWaitingQueue.Enqueue(waveDto);
             }
+            waveWaitingQueue.Enqueue(waveDto);
         }
         EndlessWaveIndicator.Instance.UpdateUI();
     }

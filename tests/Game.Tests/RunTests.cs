@@ -15,6 +15,7 @@ namespace GameTests
         public void ARunFromTheStartBatsAtEnemiesAndClearsWavesToACheckpointWin()
         {
             Field.FirstGame();
+            Assert.Equal(new[] { 2, 3, 4, 5, 6, 7, 8, 10, 20, 30, 40, 50 }, StageManager.Instance.waveWaitingQueue.Select(w => w.Order));
             List<EnemyBase> first = Field.Enemies();
             Assert.Equal(new[] { 0, 1, 2, 3 }, first.Select(e => e.slot).OrderBy(i => i));
             foreach (EnemyBase e in first)
