@@ -51,6 +51,7 @@ public class EnemyBullet04 : EnemyBulletBase
 		tr.position += velocity * Time.deltaTime * speedScale * (PlayerCtrl.Instance.IsFevering()?.25f:1);
 		
 		if (tr.position.z <= MainGameCtrl.instance.transOutOfBoundPos.position.z) {
+			StageManager.Instance.bulletList.Remove(gameObject);
 			ObjectPoolExtensions.Recycle(this.gameObject);
 			return;
 		}

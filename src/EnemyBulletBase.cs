@@ -143,6 +143,7 @@ public class EnemyBulletBase : MonoBehaviour
 		tr.position += velocity * Time.deltaTime * speedScale * (PlayerCtrl.Instance.IsFevering() ? 0.25f : 1f);
 		if (tr.position.z <= MainGameCtrl.instance.transOutOfBoundPos.position.z)
 		{
+			StageManager.Instance.bulletList.Remove(gameObject);
 			gameObject.Recycle();
 			return;
 		}

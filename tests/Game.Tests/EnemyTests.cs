@@ -102,6 +102,26 @@ namespace GameTests
             Assert.Equal(PlayerCtrl.Instance.hp / 50f, bar.fillAmount, 3);
         }
 
+        // A bullet fast enough to jump past the cat in one frame flies out of the field and leaves the
+        // stage's bullet list.
+        [Theory]
+        [InlineData("enemyLittleUFO")]
+        [InlineData("enemyRobot")]
+        public void ABulletOutOfTheFieldLeavesTheBulletList(string name)
+        {
+            QuietField();
+            EnemyBase e = StageManager.Instance.CreateEnemy(1, name, new Vector3(0f, 6f, 10f), Quaternion.LookRotation(Vector3.back),
+                1, 3, 1, 2400, "", 0).GetComponent<EnemyBase>();
+            TestGame.Run("step 1");
+            e.GetComponent<EnemyAIBase>().enabled = false;
+            Ball().tr.position = new Vector3(25f, 6f, -30f);
+            e.LaunchAttack(0);
+            Assert.True(TestGame.StepUntil(() => StageManager.Instance.bulletList.Count > 0, 5));
+            TestGame.Run("step 5");
+            Assert.Empty(StageManager.Instance.bulletList);
+            Assert.Equal(50, PlayerCtrl.Instance.hp);
+        }
+
         // The poison robot's bullet poisons the cat: the next batted ball flies at the poison's scale
         // until the poison wears off.
         [Fact]
