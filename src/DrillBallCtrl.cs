@@ -196,7 +196,7 @@ public class DrillBallCtrl : BallCtrl
     /// </summary>
     public override void OnTriggerStay(Collider col)
     {
-        if ((col.tag == "tag_enemy") || ((col.tag == "tag_weakpoint") && (skillTimeLeft > 0.0f)))
+        if (((col.tag == "tag_enemy") || (col.tag == "tag_weakpoint")) && (skillTimeLeft > 0.0f))
         {
             Vector3 effPos = base.transform.position;
             Vector3 distance = col.gameObject.transform.position - effPos;

@@ -189,6 +189,22 @@ namespace GameTests
             Assert.True(skill ? hits > 1 : hits == 1);
         }
 
+        // A drill whose skill runs out inside an enemy hurts it no more on its way out.
+        [Fact]
+        public void TheDrillHurtsNoMoreOnceItsSkillEndsInsideAnEnemy()
+        {
+            Battle(3);
+            Launch(50f);
+            EnemyBase enemy = Strike();
+            TestGame.Run("step 10");
+            Ball().skillTimeLeft = 0.01f;
+            TestGame.Run("step 2");
+            int hp = enemy.HP;
+            TestGame.Run("step 20");
+            Assert.Equal(hp, enemy.HP);
+            Assert.True(Ball().tr.position.z > enemy.transform.position.z);
+        }
+
         // The fairy stops time for a moment, clears the bullets and the poison, and makes every enemy
         // taunt next.
         [Fact]
