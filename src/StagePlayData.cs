@@ -233,6 +233,7 @@ public class StagePlayData  {
         stageMaxRally = 0;
 		stageHitCount = 0;
         stageBulletHitCount = 0;
+        stageSkillCount = 0;
 		stageSwipeCount = 0;
 		stageDamage = 0;
 		stageHurt = 0;

@@ -164,6 +164,19 @@ namespace GameTests
             Assert.Contains(far, StageManager.Instance.bulletList.Cast<GameObject>());
         }
 
+        // A new stage counts its skills from none.
+        [Fact]
+        public void ANewStageCountsItsSkillsFromNone()
+        {
+            Battle(1);
+            Launch(50f);
+            TestGame.Run("step 40");
+            Assert.Equal(1, Game.instance.stagePlayData.StageSkillCount);
+            TestGame.Goto("GameScene");
+            Assert.Equal("GameScene", Application.loadedLevelName);
+            Assert.Equal(0, Game.instance.stagePlayData.StageSkillCount);
+        }
+
         // In its skill the drill passes through an enemy, hurting it frame after frame; else it bounces.
         [Theory]
         [InlineData(true)]
