@@ -75,6 +75,7 @@ public class EnemyBulletBase : MonoBehaviour
 		life = 20f;
 		HP = 1;
 		speedScale = 1f;
+		timeLine = 0f;
 		bulletTrack = new Queue<BulletTrack>();
 		OnStart();
 	}
