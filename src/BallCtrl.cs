@@ -30,9 +30,9 @@ public class BallCtrl : MonoBehaviour
 	public float feverSpeedUp;
 	public float skillTimeLeft;
 	public bool closeBattingZoneWhileSkilling;
-	public float[] ballSpeedMax = new float[] {103.0f, 105.0f, 107.0f, 109.0f, 111.0f, 123.0f};
+	public float[] ballSpeedMax = new float[] {113.0f, 115.0f, 117.0f, 119.0f, 121.0f, 133.0f};
 	protected float _ballRadius;
-	public float[] ballSpeedMin = new float[] {113.0f, 115.0f, 117.0f, 119.0f, 121.0f, 133.0f};
+	public float[] ballSpeedMin = new float[] {103.0f, 105.0f, 107.0f, 109.0f, 111.0f, 123.0f};
 	public int level = 0;
 	public int debugLevel = 0;
 	public int debugSkillLevel = 0;
@@ -294,8 +294,8 @@ public class BallCtrl : MonoBehaviour
 		}
 
 		// Speed decays linearly from max to min over speedChangeLastingTime. With level 0 this
-		// gives (103 - 113) / 3 ≈ -3.33, a negative rate, so the speed actually rises. The clamp
-		// bounds it between min and max*swipeBonus.
+		// gives (113 - 103) / 3 ≈ 3.33 a second. The clamp bounds it between min and
+		// max*swipeBonus.
 		_ballSpeedCurrent -= _ballVelchangingSpeed * Time.deltaTime;
 		_ballSpeedCurrent = Mathf.Clamp(_ballSpeedCurrent, ballSpeedMin[level], ballSpeedMax[level] * swipeBonus);
 		// The direction is kept and the magnitude rebuilt from the current speed and bonusSpd. A
