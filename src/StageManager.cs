@@ -1468,7 +1468,7 @@ public partial class StageManager : MonoBehaviour
 
 		// With score 1000, a limit of 20 and 5 rallies: 1000 × 1 × 15 / 20 = 750. Rallies are
 		// capped at the limit, so the bonus is never negative.
-		int rallyBonus = (int)(score * maxTimeBonusRat * (limitRally - rally) / limitRally);
+		int rallyBonus = (int)(score * maxRallyBonusRat * (limitRally - rally) / limitRally);
 
 		return rallyBonus;
 	}
