@@ -692,14 +692,16 @@ public class TianTiManager : StageManager
         }
         if (maxStageUnlocked >= 44)
         {
-            bossRandomMax = 11;
+            indexRandomMax = 15;
+            bossRandomMax = 12;
         }
 
         int index = 0;
         int indexBoss = 0;
 
         // Above 9.05 (about 9.5%): any of the first 14 enemies. Between 6.6 and 9.05: the newest
-        // unlocked enemy. Otherwise: uniform over the unlocked ones. Index 14 is never drawn.
+        // unlocked enemy. Otherwise: uniform over the unlocked ones. Index 14 is drawn only from 44
+        // unlocked stages on.
         float rand = UnityEngine.Random.Range(0, 10.0f);
         if (rand > 9.05f)
         {
