@@ -305,11 +305,11 @@ public class DialogIndicator : MonoBehaviour
 
 	IEnumerator RewardPanelCoroutine()
 	{
-		// WaitForSeconds uses scaled time. This dialog does not set timeScale to 0, but if time is
-		// already paused when it opens, the reveal and the OK button never arrive.
-		yield return new WaitForSeconds (0.5f);
+		// The waits run in real time: this dialog does not set timeScale to 0, but time may already
+		// be paused when it opens, and the reveal and the OK button still arrive.
+		yield return StartCoroutine (CoroutineUtil.WaitForRealSeconds (0.5f));
 		rewardAnimator.SetTrigger ("Trigger_Start");
-		yield return new WaitForSeconds (0.5f);
+		yield return StartCoroutine (CoroutineUtil.WaitForRealSeconds (0.5f));
 		rewardLine2.enabled = true;
 
 		tr.FindChild ("DialogBg/ButtonOk").GetComponent<Button> ().interactable = true;

@@ -399,14 +399,14 @@ public class MDialog : MonoBehaviour
     }
 
     /// <summary>
-    /// WaitForSeconds uses scaled time. This method leaves timeScale alone, but a timeScale of 0
-    /// left by an earlier dialog would stall this coroutine and the OK button would stay disabled.
+    /// The waits run in real time, so a timeScale of 0 left by an earlier dialog does not stall
+    /// this coroutine, and the OK button is enabled after about 1 second.
     /// </summary>
     IEnumerator RewardPanelCoroutine()
     {
-        yield return new WaitForSeconds(0.5f);
+        yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(0.5f));
         rewardAnimator.SetTrigger("Trigger_Start");
-        yield return new WaitForSeconds(0.5f);
+        yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(0.5f));
         rewardLine2.enabled = true;
         tr.FindChild("DialogBg/ButtonOk").GetComponent<Button>().interactable = true;
     }

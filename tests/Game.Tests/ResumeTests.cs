@@ -61,6 +61,23 @@ namespace GameTests
             Assert.Equal(0, PlayerCtrl.Instance.hp);
         }
 
+        // In a run from home, the shop's no-ruby dialog offers the coin ad; its reward dialog opens with
+        // the game paused, and its OK still comes on and closes it.
+        [Fact]
+        public void TheShopsCoinAdRewardClosesWhileTheRunIsPaused()
+        {
+            HomeTests.Home();
+            TestGame.Run("press GameUI/Canvas/Footer/Stage", "step 60", "press Canvas_top/WaveMap/ButtonBase/OK", "step 300");
+            Die();
+            string shop = "UI/ScreenUI_Canvas/Panel_shop(Clone)/";
+            TestGame.Run("press " + Popup + "/Base/Item", "step 40", "press " + shop + "Base/Header/Content/Item",
+                "press " + shop + "Goods/Page2/Content/ninja_fragment", "press DialogIndicator/DialogBg/ScrollPanel/DialogText4/AdBtn", "step 30");
+            Assert.True(GameObject.Find("DialogIndicator/DialogBg/ScrollPanel/DialogText3"));
+            TestGame.Run("step 70", "press DialogIndicator/DialogBg/ButtonOk", "step 30");
+            Assert.Null(GameObject.Find("DialogIndicator"));
+            Assert.Equal(0f, Time.timeScale);
+        }
+
         // Giving up ends the run (a line a wave, the last lost; one line for the run) and drops the temp saves.
         [Fact]
         public void GiveUpEndsTheRunAndRemovesTheTempData()
