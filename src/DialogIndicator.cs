@@ -385,6 +385,11 @@ public class DialogIndicator : MonoBehaviour
 		// The panel is deactivated before the callback runs, so a callback that opens another
 		// dialog reactivates the panel and keeps its new state.
 		DeactivePanel ();
+		// Cleared on every close, so the cooldown refresher from a shop-and-ad dialog never
+		// outlives it. Other callbacks are not cleared and can carry over into the next dialog
+		// that leaves them unset. Cleared before the callbacks, so a refresher that a callback
+		// sets for a new dialog stays.
+		dialogAdRefreshCallback = null;
 		switch(clickedButton){
 		case ClickedButton.OK:
 			if(dialogCallBack != null){
@@ -412,10 +417,6 @@ public class DialogIndicator : MonoBehaviour
 			}
 			break;
 		}
-		// Cleared on every close, so the cooldown refresher from a shop-and-ad dialog never
-		// outlives it. Other callbacks are not cleared and can carry over into the next dialog
-		// that leaves them unset.
-		dialogAdRefreshCallback = null;
     }
 
     public void ShowSimpleDialog(string title, string content)

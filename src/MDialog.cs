@@ -483,6 +483,9 @@ public class MDialog : MonoBehaviour
         // The panel is closed before any callback runs. A callback that opens a new dialog from
         // this one therefore reactivates the panel instead of being hidden by it.
         DeactivePanel();
+        // Cleared before the callbacks run, so a callback that opens a new shop-and-ad dialog
+        // keeps its refresh delegate and its ad timer goes on updating.
+        dialogAdRefreshCallback = null;
 
         switch (clickedButton)
         {
@@ -521,11 +524,6 @@ public class MDialog : MonoBehaviour
                 }
                 break;
         }
-
-        // This is cleared only after the callbacks run, so a callback that opens a new shop-and-ad
-        // dialog loses its refresh delegate here and its ad timer stops updating. Any delegate set
-        // during the callbacks is dropped.
-        dialogAdRefreshCallback = null;
     }
 
     /// <summary>
