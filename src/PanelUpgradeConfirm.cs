@@ -149,8 +149,8 @@ public class PanelUpgradeConfirm : MonoBehaviour {
 
         if (!isUnlock){
             string displayText = LocalizationManager.dictionary["view_ad_to_revive"];
-            // Once set, isFreeForOldUsers stays true for later calls on this panel, since nothing
-            // here resets it.
+            // Set anew on every upgrade shown, so it does not carry over to another ball's price.
+            isFreeForOldUsers = false;
             if (ballId == 7 && StoreInventory.GetItemBalance("rocket_ball") < 1 && level <= 1)
             {
                 isFreeForOldUsers = true;

@@ -81,6 +81,22 @@ namespace GameTests
             Assert.Equal(coins, Balance("currency_coin"));
         }
 
+        // A profile with the fighter and no rocket is offered the fighter's first upgrade for an ad; the
+        // next ball's upgrade shows its coin price.
+        [Fact]
+        public void TheFightersAdOfferLeavesOtherBallsTheirPrice()
+        {
+            HomeTests.Home();
+            StoreInventory.GiveItem("currency_coin", 2500);
+            BuyBall(7);
+            StoreInventory.TakeItem("rocket_ball", 1);
+            Text coin = PanelUpgradeConfirm.Instance.coinText;
+            TestGame.Run("press " + Balls + "7", "step 1");
+            Assert.Equal(LocalizationManager.dictionary["view_ad_to_revive"], coin.text);
+            TestGame.Run("press GameUI/Canvas/PanelUpgradeConfirm/Cancel", "step 60", "press " + Balls + "4", "step 1");
+            Assert.Equal(Costs(4, 1).coin.ToString(), coin.text);
+        }
+
         // Pressing a ball draws its stats: the speed spoke is scaled by the ball's speed in 80..130.
         [Fact]
         public void PressingABallDrawsItsStats()
