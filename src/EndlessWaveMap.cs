@@ -136,7 +136,7 @@ public class EndlessWaveMap : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Get StepWavecnt
+    /// Get StepWavecnt: the highest step at or below waveCnt, and step 0 below it.
     /// </summary>
     public int GetStep(int waveCnt)
     {
@@ -147,7 +147,7 @@ public class EndlessWaveMap : MonoBehaviour
                 return step[i];
             }
         }
-        return 50;
+        return 0;
     }
 
     /// <summary>
