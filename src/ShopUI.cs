@@ -136,7 +136,7 @@ public class ShopUI : MonoBehaviour
 			ChangeTabScale(1);
 		}
 		else if (posY >= jumpPosY[2] && posY < jumpPosY[3] && currentTab != 2) {
-			ChangeTabScale(2);
+			ChangeTabScale((int)GoodType.item);
 		}
         else if (posY >= jumpPosY[3] && currentTab != 3)
         {

@@ -235,6 +235,13 @@ namespace GameTests
             GameObject.Find("GameUI/Canvas/Panel_shop").GetComponent<ShopUI>().OnScrollValueChanged();
             Assert.False(HomeTests.Shown(Shop + "Base/Header/Content/Ruby/Frame"));
             Assert.True(HomeTests.Shown(Shop + "Base/Header/Content/Item/Frame"));
+
+            // The item section, on the item page, keeps the item tab.
+            TestGame.Run("press " + Shop + "Base/Header/Content/Item");
+            GameObject.Find(Shop + "Goods/Page2/Content").GetComponent<RectTransform>().anchoredPosition = new Vector2(245, 200);
+            GameObject.Find("GameUI/Canvas/Panel_shop").GetComponent<ShopUI>().OnScrollValueChanged();
+            Assert.False(HomeTests.Shown(Shop + "Base/Header/Content/Ruby/Frame"));
+            Assert.True(HomeTests.Shown(Shop + "Base/Header/Content/Item/Frame"));
         }
 
         // Ladder boxes give store items; each prize shows its icon.
