@@ -183,6 +183,13 @@ public class MDialog : MonoBehaviour
         }
         else if (mode == 4)
         {
+            // The reward animation is off after the shared resets, and a box reward dialog (mode 7)
+            // may have left the reward lines off, or its fourth line on.
+            rewardAnimator.enabled = true;
+            rewardLine1.gameObject.SetActive(true);
+            rewardLine2.gameObject.SetActive(true);
+            rewardLine3.gameObject.SetActive(true);
+            rewardLine4.gameObject.SetActive(false);
             dialogText.gameObject.SetActive(false);
             dialogText2.gameObject.SetActive(false);
             dialogText3.gameObject.SetActive(true);
