@@ -26,6 +26,8 @@ public class BtnDropDown : MonoBehaviour {
 
     public void Dropdown()
     {
+        // A hide still running would otherwise deactivate the buttons of a menu opened again.
+        StopAllCoroutines();
         if(this.onShow)
         {
             this.onShow = false;
@@ -43,6 +45,7 @@ public class BtnDropDown : MonoBehaviour {
     /// </summary>
     public void Dropdown(bool ToShow)
     {
+        StopAllCoroutines();
         if (!ToShow)
         {
             this.onShow = false;
