@@ -150,8 +150,7 @@ public class PanelTianti : MonoBehaviour
 
     IEnumerator UpdateRankingUI() {
         if (getRankingResponse != null) {
-            // The ladder ranking always reads the normal-mode fields of the response.
-            StartCoroutine(UpdateRankingUI(listRank, "Page1", getRankingResponse.ranksNormal, getRankingResponse.userRankNormal));
+            StartCoroutine(UpdateRankingUI(listRank, "Page1", getRankingResponse.ranksTianTi, getRankingResponse.userRankTianTi));
         }
         yield return null;
     }

@@ -227,7 +227,11 @@ serverRoot
 			{
 				response.userRankRobot = JsonMapper.ToObject<UserRank>(json["userRankRobot"].ToJson());
 			}
-			if(json["ranksNormal"].IsArray == true)
+			if(json.Keys.Contains("userRankTianTi") && json["userRankTianTi"] != null)
+			{
+				response.userRankTianTi = JsonMapper.ToObject<UserRank>(json["userRankTianTi"].ToJson());
+			}
+			if(json.Keys.Contains("ranksNormal") && json["ranksNormal"] != null && json["ranksNormal"].IsArray == true)
 			{
 				response.ranksNormal = new UserRank[json["ranksNormal"].Count];
 				for(int i=0;i<response.ranksNormal.Length;i++)
@@ -266,6 +270,17 @@ serverRoot
 				for(int i=0;i<response.ranksDog.Length;i++)
 				{
 					response.ranksDog[i] = JsonMapper.ToObject<UserRank>(json["ranksDog"][i].ToJson());
+				}
+			
+				yield return null;
+			}
+			
+			if(json.Keys.Contains("ranksTianTi") && json["ranksTianTi"] != null && json["ranksTianTi"].IsArray == true)
+			{
+				response.ranksTianTi = new UserRank[json["ranksTianTi"].Count];
+				for(int i=0;i<response.ranksTianTi.Length;i++)
+				{
+					response.ranksTianTi[i] = JsonMapper.ToObject<UserRank>(json["ranksTianTi"][i].ToJson());
 				}
 			
 				yield return null;

@@ -119,11 +119,11 @@ namespace GameServer
             }
             else if (method.EndsWith("/getRanking", StringComparison.Ordinal))
             {
-                Reply(ctx, 200, Ranking(boards.Normal, Field(form, "openId")));
+                Reply(ctx, 200, Ranking(boards.Normal, Field(form, "openId"), "Normal"));
             }
             else if (method.EndsWith("/getTiantiRanking", StringComparison.Ordinal))
             {
-                Reply(ctx, 200, Ranking(boards.Tianti, Field(form, "openId")));
+                Reply(ctx, 200, Ranking(boards.Tianti, Field(form, "openId"), "TianTi"));
             }
             else
             {
@@ -161,16 +161,17 @@ namespace GameServer
             return new Dictionary<string, object> { { "isSuccess", 1 }, { "userRank", Rank(e, sorted.IndexOf(e) + 1) } };
         }
 
-        // {"ranksNormal":[top 100 ...],"userRankNormal":{...}} (the latter only when openId has a score).
-        private static Dictionary<string, object> Ranking(List<Entry> board, string openId)
+        // {"ranksNormal":[top 100 ...],"userRankNormal":{...}} (the latter only when openId has a score); the ladder's
+        // are "ranksTianTi" and "userRankTianTi".
+        private static Dictionary<string, object> Ranking(List<Entry> board, string openId, string key)
         {
             List<Entry> sorted = Sorted(board);
             Dictionary<string, object> result = new Dictionary<string, object>();
-            result["ranksNormal"] = sorted.Take(MaxRanks).Select((e, i) => Rank(e, i + 1)).ToList();
+            result["ranks" + key] = sorted.Take(MaxRanks).Select((e, i) => Rank(e, i + 1)).ToList();
             int own = sorted.FindIndex(e => e.OpenId == openId);
             if (own >= 0)
             {
-                result["userRankNormal"] = Rank(sorted[own], own + 1);
+                result["userRank" + key] = Rank(sorted[own], own + 1);
             }
             return result;
         }
