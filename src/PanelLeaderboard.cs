@@ -97,11 +97,9 @@ public class PanelLeaderboard : MonoBehaviour
                 if (toUpdateUI) {
                     StartCoroutine(UpdateRankingUI(tab.CurrentIndex));
                 }
-                // These flags are reset only on success; other result codes leave isRequesting
-                // set.
-                toUpdateUI= false;
-                isRequesting = false;
             }
+            toUpdateUI= false;
+            isRequesting = false;
         });
 
     }

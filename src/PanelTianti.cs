@@ -141,9 +141,9 @@ public class PanelTianti : MonoBehaviour
                 if (toUpdateUI) {
                     StartCoroutine(UpdateRankingUI());
                 }
-                toUpdateUI= false;
-                isRequesting = false;
             }
+            toUpdateUI= false;
+            isRequesting = false;
         });
 
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;
@@ -94,6 +95,24 @@ namespace GameTests
             ModeSteps.ClearWave();
             TestGame.StepUntil(() => SubmittedScore("normal") != 0);
             Assert.Equal(4, SubmittedScore("normal"));
+        }
+
+        // A ranking request that fails (nothing listens) does not hold back the next: the panel opened
+        // again once the server answers shows the player's ladder score.
+        [Fact]
+        public void AfterAFailedRankingRequestTheNextOneLoads()
+        {
+            ModeSteps.Home(null);
+            RemoteRequest.Instance.SetServerRoot("http://127.0.0.1:" + TestGame.FreePort() + "/");
+            TestGame.Run("press Panel_home/Tianti");
+            Thread.Sleep(500);
+            TestGame.Run("step 120");
+            Assert.Equal("-", TestGame.Text("PanelTianti/Panel/Base/SelfObject/SelfScore"));
+
+            RemoteRequest.Instance.SetServerRoot(TestGame.Server());
+            OnlineTests.Post("cubecattiantisubmitscore", "openId=" + PeldaraSDKHelper.UserInfo.gameRoleID + "&name=Guest&gender=man&maxScore=7");
+            TestGame.Run("press PanelTianti/Panel/Base/Close", "press Panel_home/Tianti");
+            Assert.True(TestGame.StepUntil(() => TestGame.Text("PanelTianti/Panel/Base/SelfObject/SelfScore") == "7"));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Net.Http;
+using System.Threading;
 using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,7 +15,7 @@ namespace GameTests
         private const string Rate = "GameUI/Canvas/Panel_rate";
         private static readonly HttpClient http = new HttpClient();
 
-        private static string Post(string method, string form)
+        internal static string Post(string method, string form)
         {
             StringContent body = new StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
             return http.PostAsync(TestGame.Server() + method, body).Result.Content.ReadAsStringAsync().Result;
@@ -64,7 +65,7 @@ namespace GameTests
         }
 
         // Nothing listens: the score is not marked as sent (it goes again next time), the ranking keeps
-        // its "-" placeholders, and nothing throws.
+        // its "-" placeholders, and nothing throws; once the server answers, the ranking opened again loads.
         [Fact]
         public void WithTheServerDownTheRankingShowsItsPlaceholders()
         {
@@ -80,6 +81,12 @@ namespace GameTests
             Assert.Equal("-", TestGame.Text(Board + "SelfObject/SelfScore"));
             Assert.Equal("", TestGame.Text(Board + "Grid/Rank1/Name"));
             Assert.Null(EngineHost.LastException);
+
+            Thread.Sleep(500);
+            RemoteRequest.Instance.SetServerRoot(TestGame.Server());
+            Post("cubecatsubmitscore", "openId=" + me + "&name=Guest&gender=man&maxScore=5");
+            TestGame.Run("press GameUI/Canvas/PanelLeaderboard/Close", "step 60", "press GameUI/Canvas/Panel_home/Menu/Ranking");
+            Assert.True(TestGame.StepUntil(() => TestGame.Text(Board + "SelfObject/SelfScore") == "5"));
         }
 
         // The free-coin ad plays to its end: the coins the config names are given and the time is stamped;
