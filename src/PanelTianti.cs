@@ -278,9 +278,12 @@ public class PanelTianti : MonoBehaviour
 
 
 
+    private bool isLoadingScene = false;
     public void OnClickOK() {
 
-        StartCoroutine(DelayLoadTiantiScene());
+        if (!isLoadingScene) {
+            StartCoroutine(DelayLoadTiantiScene());
+        }
     }
 
     IEnumerator DelayLoadTiantiScene() {
@@ -305,7 +308,9 @@ public class PanelTianti : MonoBehaviour
         }
 
 
-        // Stamina is spent before the 0.8 s delay, so leaving during the delay still costs it.
+        // Stamina is spent before the 0.8 s delay, so leaving during the delay still costs it; a
+        // second tap meanwhile starts nothing.
+        isLoadingScene = true;
         Game.instance.spendRealStamina(2);
         yield return new WaitForSeconds (0.8f);
 

@@ -20,14 +20,15 @@ namespace GameTests
             return PlayerPrefs.GetInt(Config.Instance.GetTiantiBoxVersion(false) + "Tianti_SubmittedScore_" + cat + "_" + PeldaraSDKHelper.UserInfo.gameRoleID, 0);
         }
 
-        // OK costs 2 stamina and plays 30 generated waves; each wave cleared raises the kept best and sends
-        // it to the server, whose ranking the panel then shows.
+        // OK, even tapped twice, costs 2 stamina and plays 30 generated waves; each wave cleared raises the
+        // kept best and sends it to the server, whose ranking the panel then shows.
         [Fact]
         public void OkCostsTwoStaminaAndTheBestWaveIsKeptSubmittedAndRanked()
         {
             ModeSteps.Home(p => p.stageCleared[0] = 12, true);
             int stamina = Game.instance.getRealStamina();
-            Enter();
+            TestGame.Run("press Panel_home/Tianti", "step 120", "tap 540 960", "press PanelTianti/Panel/Base/OK", "step 10",
+                "press PanelTianti/Panel/Base/OK", "step 300");
             Assert.Equal("TianTiChallenge", Application.loadedLevelName);
             Assert.Equal(stamina - 2, Game.instance.getRealStamina());
             Assert.Equal(29, StageManager.Instance.waveWaitingQueue.Count);
