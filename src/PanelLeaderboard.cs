@@ -340,8 +340,7 @@ public class PanelLeaderboard : MonoBehaviour
         // changes.
         GetRankingData ();
 
-        // Reads UserInfo without a null check, so it assumes the SDK has user info.
-        transform.FindChild ("ScrollRect/Content/Tabs/Name").GetComponent<Text> ().text = PeldaraSDKHelper.UserInfo.gameRoleName;
+        transform.FindChild ("ScrollRect/Content/Tabs/Name").GetComponent<Text> ().text = (PeldaraSDKHelper.hasLogined && PeldaraSDKHelper.UserInfo != null) ? PeldaraSDKHelper.UserInfo.gameRoleName : string.Empty;
 
     }
     

@@ -89,6 +89,20 @@ namespace GameTests
             Assert.True(TestGame.StepUntil(() => TestGame.Text(Board + "SelfObject/SelfScore") == "5"));
         }
 
+        // Signed out (the SDK has no user), the ranking opens with no name and no own rank.
+        [Fact]
+        public void SignedOutTheRankingOpensWithoutANameOrOwnRank()
+        {
+            HomeWithServer(TestGame.Server());
+            Post("cubecatsubmitscore", "openId=rival-" + PeldaraSDKHelper.UserInfo.gameRoleID + "&name=Rival&gender=man&maxScore=9");
+            PeldaraSDKHelper.OnLoginout();
+            TestGame.Run("press GameUI/Canvas/Panel_home/Menu", "step 30", "press GameUI/Canvas/Panel_home/Menu/Ranking");
+            Assert.True(TestGame.StepUntil(() => TestGame.Text(Board + "Grid/Rank1/Name") != ""));
+            Assert.Equal("-", TestGame.Text(Board + "SelfObject/SelfRank"));
+            Assert.Equal("", TestGame.Text("GameUI/Canvas/PanelLeaderboard/ScrollRect/Content/Tabs/Name"));
+            Assert.Null(EngineHost.LastException);
+        }
+
         // The free-coin ad plays to its end: the coins the config names are given and the time is stamped;
         // a second one inside the interval gives nothing. With no stamina, the stamina ad gives one.
         [Fact]
