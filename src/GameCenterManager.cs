@@ -347,19 +347,18 @@ public class GameCenterManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The float overload stores progress.ToString(), for example "12.5". A later
-    /// GetRemoteAchievementProgress or Convert.ToInt64 on that string throws, so keep stored values
-    /// integral.
+    /// The float overload stores the progress rounded to a whole number, for example "13" for 12.6,
+    /// as GetRemoteAchievementProgress and the long overload read it.
     /// </summary>
     public static void ReportAchievement(string achievementID, float progress = 10, int newValue = 0) {
         //同时设置本地的进度和新进度
-        PlayerPrefs.SetString(GetLocalAchieveCacheKey(achievementID), progress.ToString());
+        PlayerPrefs.SetString(GetLocalAchieveCacheKey(achievementID), System.Convert.ToInt64(progress).ToString());
 
         long remoteProgress = System.Convert.ToInt64(PlayerPrefs.GetString(GetRemoteAchieveCacheKey(achievementID), "0"));
         if (progress < remoteProgress)
             return;
 
-        PlayerPrefs.SetString(GetRemoteAchieveCacheKey(achievementID), progress.ToString());
+        PlayerPrefs.SetString(GetRemoteAchieveCacheKey(achievementID), System.Convert.ToInt64(progress).ToString());
 
         Debug.Log("report achievementID: " + achievementID + " progress:" + progress);
     }

@@ -79,6 +79,8 @@ namespace GameTests
             Assert.Equal(50000, PlayerPrefs.GetInt(Commonfunction.GetPrefKey("coin_all")));
             Assert.Equal(AchievementManager.AchieveStatus.Finished, am.GetAchievementStatus("cubecat_coin_get_3", 50000));
             Assert.Equal(50, GameCenterManager.GetRemoteAchievementProgress("cubecat_coin_get_4"));
+            GameCenterManager.ReportAchievement("cubecat_coin_get_4", 62.6f, 0);
+            Assert.Equal(63, GameCenterManager.GetRemoteAchievementProgress("cubecat_coin_get_4"));
 
             OpenTab(3);
             AchievementItem[] rows = GameObject.Find(Panel + "ScrollRect3/Content").GetComponentsInChildren<AchievementItem>();
