@@ -114,6 +114,10 @@ serverRoot
 		form.AddField("name", name);
 		form.AddField("gender", gender);
 		form.AddField("maxScore", maxScore);
+		form.AddField("userType", userType);
+		form.AddField("icon40", icon40);
+		form.AddField("icon100", icon100);
+		form.AddField("catType", catType);
 		StartCoroutine (RemoteRequest.Instance.Request ("cubecatsubmitscore", form, (result, jsonString) => {
 			if(result == RemoteRequest.ResultCode.Fail)
 			{
@@ -135,6 +139,10 @@ serverRoot
 		form.AddField("name", name);
 		form.AddField("gender", gender);
 		form.AddField("maxScore", maxScore);
+		form.AddField("userType", userType);
+		form.AddField("icon40", icon40);
+		form.AddField("icon100", icon100);
+		form.AddField("catType", catType);
 		StartCoroutine (RemoteRequest.Instance.Request ("cubecattiantisubmitscore", form, (result, jsonString) => {
 			if(result == RemoteRequest.ResultCode.Fail)
 			{

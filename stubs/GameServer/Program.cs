@@ -17,6 +17,8 @@ namespace GameServer
         public string Name { get; set; }
         public string Gender { get; set; }
         public int Score { get; set; }
+        public string Icon40 { get; set; }
+        public string Icon100 { get; set; }
         public long Time { get; set; }
     }
 
@@ -148,6 +150,8 @@ namespace GameServer
             }
             e.Name = Field(form, "name");
             e.Gender = Field(form, "gender");
+            e.Icon40 = Field(form, "icon40");
+            e.Icon100 = Field(form, "icon100");
             if (score > e.Score || e.Time == 0)
             {
                 e.Score = Math.Max(score, e.Score);
@@ -186,7 +190,7 @@ namespace GameServer
             return new Dictionary<string, object>
             {
                 { "ranking", ranking }, { "openId", e.OpenId }, { "score", e.Score }, { "name", e.Name ?? "" },
-                { "icon40", "" }, { "icon100", "" }
+                { "icon40", e.Icon40 ?? "" }, { "icon100", e.Icon100 ?? "" }
             };
         }
 

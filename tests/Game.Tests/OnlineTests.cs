@@ -34,8 +34,8 @@ namespace GameTests
             }
         }
 
-        // A run given up at wave 1 posts its score; the ranking opened at home lists the posted scores in
-        // order, with the player's own rank.
+        // A run given up at wave 1 posts its score (a score sent with icons keeps them); the ranking opened
+        // at home lists the posted scores in order, with the player's own rank.
         [Fact]
         public void ARunsScoreReachesTheServerAndTheRankingShowsIt()
         {
@@ -48,6 +48,10 @@ namespace GameTests
             Assert.True(TestGame.StepUntil(() => PlayerPrefs.GetInt("SubmittedScore_normal_" + me, 0) == 1));
             TestGame.Run("step 300");
             Assert.Equal("ResultScene", Application.loadedLevelName);
+            RemoteRequestCubecat.SubmitScoreResponse sent = null;
+            RemoteRequestCubecat.Instance.SubmitScore(me, 0, "Guest", "man", 1, "a40.png", "a100.png", "normal", (result, response) => sent = response);
+            Assert.True(TestGame.StepUntil(() => sent != null));
+            Assert.Equal("a100.png", sent.userRank.icon100);
 
             TestGame.Goto("StageSelectScene");
             TestGame.Run("press GameUI/Canvas/Panel_home/Menu", "step 30", "press GameUI/Canvas/Panel_home/Menu/Ranking");
