@@ -95,6 +95,7 @@ public class PanelLeaderboard : MonoBehaviour
                 getRankingResponse = response;
                 
                 if (toUpdateUI) {
+                    showingIndex = -1;
                     StartCoroutine(UpdateRankingUI(tab.CurrentIndex));
                 }
             }
@@ -120,7 +121,7 @@ public class PanelLeaderboard : MonoBehaviour
             Debug.Log ("UpdateRankingUI " + showingIndex +" "+index);
 
             // Switching to the tab already on screen does nothing; showingIndex is only set once
-            // data exists.
+            // data exists, and a new response clears it.
             if (showingIndex == index) yield break;
             versionToShow++;
             showingIndex = index;
@@ -336,8 +337,7 @@ public class PanelLeaderboard : MonoBehaviour
         panelAnimator.SetTrigger ("Trigger_show_leaderboard");
 
 
-        // A fresh request each time the panel opens; the tab redraws only if the shown index
-        // changes.
+        // A fresh request each time the panel opens; the tab redraws when its response arrives.
         GetRankingData ();
 
         transform.FindChild ("ScrollRect/Content/Tabs/Name").GetComponent<Text> ().text = (PeldaraSDKHelper.hasLogined && PeldaraSDKHelper.UserInfo != null) ? PeldaraSDKHelper.UserInfo.gameRoleName : string.Empty;

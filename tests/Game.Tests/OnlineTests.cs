@@ -35,7 +35,7 @@ namespace GameTests
         }
 
         // A run given up at wave 1 posts its score (a score sent with icons keeps them); the ranking opened
-        // at home lists the posted scores in order, with the player's own rank.
+        // at home lists the posted scores in order, with the player's own rank, and later the new ones.
         [Fact]
         public void ARunsScoreReachesTheServerAndTheRankingShowsIt()
         {
@@ -66,6 +66,16 @@ namespace GameTests
             Assert.Equal("1", TestGame.Text(Board + "SelfObject/SelfScore"));
             Assert.Equal("Guest", TestGame.Text("GameUI/Canvas/PanelLeaderboard/ScrollRect/Content/Tabs/Name"));
             Assert.Null(EngineHost.LastException);
+
+            // Opened again once the kept ranking is out of date (300 s, passed at 100 times speed), it shows
+            // the new one.
+            Post("cubecatsubmitscore", "openId=top-" + me + "&name=Top&gender=man&maxScore=999999");
+            TestGame.Run("press GameUI/Canvas/PanelLeaderboard/Close", "step 60");
+            Time.timeScale = 100;
+            TestGame.Run("step 200");
+            Time.timeScale = 1;
+            TestGame.Run("press GameUI/Canvas/Panel_home/Menu/Ranking");
+            Assert.True(TestGame.StepUntil(() => TestGame.Text(Board + "Grid/Rank1/Name") == "Top"));
         }
 
         // Nothing listens: the score is not marked as sent (it goes again next time), the ranking keeps
