@@ -218,11 +218,15 @@ public class PanelLeaderboard : MonoBehaviour
 
     IEnumerator UpdateRankingText(Transform[] listRank, string PageName, RemoteRequestCubecat.UserRank[] ranksData = null, RemoteRequestCubecat.UserRank selfRankData = null) {
         // Shows at most maxRank rows, limited by both the data and the prepared rows, one row per
-        // frame. Rows beyond the new data keep their earlier text and active state.
+        // frame. Rows beyond the new data are hidden, and a later pass stops this one.
+        uint versionShowing = versionToShow;
+        for (int i = ranksData.Length; i < listRank.Length; ++i) {
+            listRank[i].gameObject.SetActive (false);
+        }
         for (int i = 0; i < ranksData.Length && i < maxRank; ++i) {
 
 
-            if (listRank.Length <= i) {
+            if (listRank.Length <= i || versionShowing != versionToShow) {
                 break;
             }
             listRank[i].gameObject.SetActive (true);

@@ -206,8 +206,11 @@ public class PanelTianti : MonoBehaviour
 
     IEnumerator UpdateRankingText(Transform[] listRank, string PageName, RemoteRequestCubecat.UserRank[] ranksData = null, RemoteRequestCubecat.UserRank selfRankData = null) {
         int i = 0;
-        // Fills one row per frame, then resizes the grid and gives the scroll content the grid
-        // height plus 100 so the last row can scroll into view.
+        // Hides the rows beyond the data, fills one row per frame, then resizes the grid and gives the
+        // scroll content the grid height plus 100 so the last row can scroll into view.
+        for (int j = ranksData.Length; j < listRank.Length; ++j) {
+            listRank[j].gameObject.SetActive (false);
+        }
         while (i < ranksData.Length && i < maxRank) {
 
             if (listRank.Length <= i) {

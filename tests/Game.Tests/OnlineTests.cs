@@ -35,7 +35,8 @@ namespace GameTests
         }
 
         // A run given up at wave 1 posts its score (a score sent with icons keeps them); the ranking opened
-        // at home lists the posted scores in order, with the player's own rank, and later the new ones.
+        // at home lists the posted scores in order and no rows past them, with the player's own rank, and
+        // later the new ones.
         [Fact]
         public void ARunsScoreReachesTheServerAndTheRankingShowsIt()
         {
@@ -59,6 +60,7 @@ namespace GameTests
             EngineHost.Step(10);
             Assert.Equal("Rival", TestGame.Text(Board + "Grid/Rank1/Name"));
             Assert.Equal("99999", TestGame.Text(Board + "Grid/Rank1/Score"));
+            Assert.False(PanelLeaderboard.instance.listRank1[98].gameObject.activeSelf);
             int mine = Array.FindIndex(PanelLeaderboard.instance.listRank1, r => r.Find("Name").GetComponent<Text>().text == "Guest"
                 && r.Find("Score").GetComponent<Text>().text == "1");
             Assert.True(mine > 0);
