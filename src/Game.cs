@@ -745,7 +745,7 @@ public class Game : MonoBehaviour {
     public int GetBallStarSum()
     {
         int sum = 0;
-        for (var bi = 0; bi < Game.instance.masterBallData.Length; bi++)
+        for (var bi = 0; bi < Game.instance.masterBallData.GetLength(0); bi++)
         {
             if (Game.instance.playerData.ball.ContainsKey(bi))
             {
@@ -780,7 +780,7 @@ public class Game : MonoBehaviour {
 
     public int GetBallMaxAtk(int ballId)
     {
-        int lenLevel = Config.PLAYER_LEVEL_EXP.Length;
+        int lenLevel = Config.BALL_LEVEL_EXP.Length;
         return Config.BALL_LV_ATK[ballId, lenLevel - 1];
     }
 	public int getBallSkillLv(int ballId, int exp) {
