@@ -539,6 +539,9 @@ public class Game : MonoBehaviour {
 
 	public bool spendUserStamina(int cost) {
 		int userStamina = getUserStamina();
+		if (userStamina < cost) {
+			return false;
+		}
 		int left = userStamina - cost;
 		playerData.staminaStartTime = Common.GetCurrentTime() - left * 1;
 		return true;
