@@ -183,10 +183,9 @@ public class GameCenterManager : MonoBehaviour {
                     {
                         TouchToStartLabelController.instance.EnableTouchScreen();
                         TouchToStartLabelController.instance.ShowTipsLoginFailed(); 
-                        // On failure, data is set up with an empty user ID, and only when the
-                        // touch label exists.
-                        Game.instance.InitData(string.Empty);
                     }
+                // On failure, data is set up with an empty user ID.
+                Game.instance.InitData(string.Empty);
                    
             }
             Debug.Log(" Authentication Failed");
