@@ -88,9 +88,9 @@ public class JsonAnalyse : MonoBehaviour
             {
                 if (columnName == resultStrList[i])
                 {
-                    // ToString of a JsonData string gives its text without escaping, so values
-                    // containing quotes or newlines produce output that is not valid JSON.
-                    bindString = haveData[columnName].ToString();
+                    // ToString of a JsonData string gives its text without escaping, so quotes,
+                    // backslashes and line breaks are escaped here to keep the line valid JSON.
+                    bindString = haveData[columnName].ToString().Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r");
                     columnString += "\"" + resultStrList[i] + "\":\"" + bindString + "\"," + '\n';
                 }
             }
