@@ -117,6 +117,7 @@ public class ScoreIndicator : MonoBehaviour
         score = 0;
         targetScore = 0;
         addScoreSpeed = 0;
+        scoreBuffer = 0;
     }
 
     /// <summary>

@@ -43,6 +43,21 @@ namespace GameTests
             Assert.Equal("10", Field.Text("TimeIndicator/CountDown"));
         }
 
+        // The ladder shows the score: a kill's points wait as "+n" and are added on the next kill; a reset
+        // drops the waiting points with the score.
+        [Fact]
+        public void TheLaddersScoreAddsEachKillOnTheNextAndAResetDropsTheWaiting()
+        {
+            ModeSteps.Home(p => p.stageCleared[0] = 12);
+            TestGame.Run("press Panel_home/Tianti", "step 120", "tap 540 960", "press PanelTianti/Panel/Base/OK", "step 360");
+            EnemyBase[] e = Field.Enemies().ToArray();
+            Field.Kill(e[0], e[1]);
+            Assert.Equal(e[0].maxHP, ScoreIndicator.Instance.getScore());
+            ScoreIndicator.Instance.ResetScore();
+            Field.Kill(e[2], e[3]);
+            Assert.Equal(e[2].maxHP, ScoreIndicator.Instance.getScore());
+        }
+
         // A run started at the boss wave: its banner and 90 s, then one marker over the boss's bar. The souls
         // counted start at 0, whatever coins the player holds.
         [Fact]
