@@ -191,7 +191,8 @@ public class PopUpMenu : MonoBehaviour {
 			return;
 		}
 
-		// Stars go strictly in order; currentStarNum gates each so a star cannot play twice.
+		// Stars go strictly in order, each one whose line this step passed; currentStarNum gates
+		// each so a star cannot play twice.
 		if(lastScore < starLine1 && currentScore >= starLine1 && currentStarNum == 0)
 		{
 			ShowStar(1);
@@ -199,14 +200,14 @@ public class PopUpMenu : MonoBehaviour {
 			currentStarNum = 1;
 			AudioManager.Instance.PlaySfx("result_star_1");
 		}
-		else if(lastScore < starLine2 && currentScore >= starLine2 && currentStarNum == 1)
+		if(lastScore < starLine2 && currentScore >= starLine2 && currentStarNum == 1)
 		{
 			ShowStar(2);
 			
 			currentStarNum = 2;
 			AudioManager.Instance.PlaySfx("result_star_2");
 		}
-		else if(lastScore < starLine3 && currentScore >= starLine3 && currentStarNum == 2)
+		if(lastScore < starLine3 && currentScore >= starLine3 && currentStarNum == 2)
 		{
 			ShowStar(3);
 
