@@ -120,7 +120,7 @@ public class ReplayCtrl : MonoBehaviour
 
     private void stopUnexpectedCallback(string ret)
     {
-
+        isStartRecording = false;
     }
 
     /// <summary>

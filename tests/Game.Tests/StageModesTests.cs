@@ -45,7 +45,7 @@ namespace GameTests
         }
 
         // The record button starts the recorder; once it answers, the button blinks (start and recording
-        // images swap every half second) until a second press stops it.
+        // images swap every half second) until a second press, or the system, stops it.
         [Fact]
         public void TheRecordButtonRecordsAndBlinksUntilPressedAgain()
         {
@@ -72,6 +72,12 @@ namespace GameTests
             TestGame.Run("step 30");
             Assert.True(start.activeSelf);
             Assert.False(recording.activeSelf);
+
+            // Stopped by the system, it stops blinking and the next press records again.
+            TestGame.Run("press UI/ScreenUI_Canvas/Record", "step 1");
+            Replayer.TestInterrupts();
+            TestGame.Run("step 30", "press UI/ScreenUI_Canvas/Record", "step 1");
+            Assert.True(Replayer.IsRecording());
         }
     }
 }

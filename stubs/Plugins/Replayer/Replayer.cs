@@ -1,4 +1,4 @@
-// Plugin stand-in: Replayer (the device's screen recorder): reports support and starts/stops through the callbacks; records nothing.
+// Plugin stand-in: Replayer (the device's screen recorder): reports support and starts/stops through the callbacks (a test may make the system stop it); records nothing.
 using System;
 using UnityEngine;
 
@@ -40,6 +40,14 @@ public static class Replayer
     {
         recording = false;
         Answer(stopSuccessCallback);
+    }
+
+    // The system stops the recording on its own (a call, an alarm): stopUnexpectedCallback follows on the
+    // next frame. Only a test's own call does this.
+    public static void TestInterrupts()
+    {
+        recording = false;
+        Answer(stopUnexpectedCallback);
     }
 
     public static void StopAndDiscardRecord()
