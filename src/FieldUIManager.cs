@@ -117,10 +117,11 @@ public class FieldUIManager : MonoBehaviour {
 		if (barList.ContainsKey (enemy))
 			indicator.GetComponent <BossIndicator> ().follow = barList [enemy].transform;
 		else {
-			// After AddIndicator returns, barList holds this enemy, so the lookup on the next line
-			// finds it.
+			// AddIndicator gives the boss its bar and, through this method, its marker, so this one
+			// goes back.
+			indicator.Recycle ();
 			AddIndicator (enemy, true);
-			indicator.GetComponent <BossIndicator> ().follow = barList [enemy].transform;
+			return;
 		}
 		indicator.transform.SetParent (fieldUpperCanvas);
 		indicator.transform.localRotation = Quaternion.identity;

@@ -58,8 +58,8 @@ namespace GameTests
             Assert.Equal(e[2].maxHP, ScoreIndicator.Instance.getScore());
         }
 
-        // A run started at the boss wave: its banner and 90 s, then one marker over the boss's bar. The souls
-        // counted start at 0, whatever coins the player holds.
+        // A run started at the boss wave: its banner and 90 s, then one marker over the boss's bar, also when
+        // the marker is asked for before the bar. The souls counted start at 0, whatever coins the player holds.
         [Fact]
         public void ABossWaveShowsItsBannerAndOneBossMarker()
         {
@@ -76,6 +76,12 @@ namespace GameTests
             BossIndicator marker = Object.FindObjectsOfType<BossIndicator>().Single(b => b.gameObject.activeInHierarchy);
             EnemyBase boss = Field.Enemies().Single(e => e.id == 999);
             Assert.Equal(marker.follow.position, boss.transform.position + new Vector3(0f, 0f, 6f));
+
+            FieldUIManager.Instance.RemoveRelativeBar(boss);
+            TestGame.Run("step 1");
+            FieldUIManager.Instance.AddBossIndicator(boss);
+            TestGame.Run("step 1");
+            Assert.Single(Object.FindObjectsOfType<BossIndicator>(), b => b.gameObject.activeInHierarchy);
         }
     }
 }
