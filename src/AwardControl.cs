@@ -52,6 +52,8 @@ public class AwardControl : MonoBehaviour {
 
 
 	public void SetPrize(PrizeType pType, int pID, int pNum, int pOrder){
+		// Opaque again, in case the slot was last set to none.
+		prizeIcon.color = Color.white;
 		if (pType == PrizeType.fragment) {
 			prizeIcon.sprite = Resources.Load<Sprite>("Sprite/Fragments/fragment_"+pID);
 			prizeNumber = pNum;

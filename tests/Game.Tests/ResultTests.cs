@@ -15,7 +15,7 @@ namespace GameTests
 
         // Wave 4 is a checkpoint, so reaching it wins the run: two of the three chests are drawn and what
         // they hold is granted, waves and coins count up, the coins are credited once, the ad doubles them
-        // and OK goes home.
+        // and OK goes home. A slot set empty shows the prize it is set to next.
         [Fact]
         public void AWonRunGrantsTwoChestsCountsUpDoublesTheCoinsAndGoesHome()
         {
@@ -43,6 +43,10 @@ namespace GameTests
             TestGame.Run("step 330", "press Panel_Popup/Ok", "step 100");
             Assert.Equal(coins + chestCoins + 2 * stage, Game.instance.getUserCoin());
             Assert.Equal((2 * stage).ToString("000000"), TestGame.Text("PanelResult/coin_Num"));
+
+            awards[0].SetPrize(PrizeType.none, 0, 0, 0);
+            awards[0].SetPrize(PrizeType.coin, 0, 5, 0);
+            Assert.Equal(1f, awards[0].prizeIcon.color.a);
 
             TestGame.Run("press PanelResult/OKButton", "step 200");
             Assert.Equal("StageSelectScene", Application.loadedLevelName);
