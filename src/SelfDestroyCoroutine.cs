@@ -13,6 +13,11 @@ public class SelfDestroyCoroutine : MonoBehaviour {
     /// </summary>
     void OnEnable()
     {
+        // Emission goes back on, as the last use stopped it.
+        foreach (ParticleSystem p in transform.GetComponentsInChildren<ParticleSystem>())
+        {
+            p.enableEmission = true;
+        }
         StartCoroutine(StopEmissionCoroutine(destroyTimer));
         // Emission stops at destroyTimer and the object is recycled at twice that, so live
         // particles can fade out first.

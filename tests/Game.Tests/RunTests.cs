@@ -49,7 +49,8 @@ namespace GameTests
         }
 
         // Two enemies die, their slots take the last two of the queue, and the other two die before
-        // those appear: the wave waits for them and counts them as left.
+        // those appear: the wave waits for them and counts them as left. The second two hits' effects,
+        // from the pool, emit as the first two did.
         [Fact]
         public void TheWaveWaitsForEnemiesTakenFromTheQueueBeforeTheyAppear()
         {
@@ -60,6 +61,7 @@ namespace GameTests
             Assert.Equal(0, StageManager.Instance.GetEnemyCountInQueue());
             Assert.Equal("4/6", Field.Text("EndlessWaveIndicator/Enemy"));
             Field.Kill(first[2], first[3]);
+            Assert.Equal(2, Object.FindObjectsOfType<ParticleSystem>().Count(p => p.name == "VFX_HitEnemy(Clone)" && p.gameObject.activeInHierarchy && p.enableEmission));
             TestGame.Run("step 65");
             Assert.Equal(1, StageManager.Instance.waveCnt);
             Assert.Equal("2/6", Field.Text("EndlessWaveIndicator/Enemy"));
