@@ -184,8 +184,10 @@ namespace CoCoCatGame
 				displayedSP = ((preSP - SP_LEVEL_2) / (SP_LEVEL_3 - SP_LEVEL_2)) * (SP_MAXFILL_3 - SP_MINFILL_3) + SP_MINFILL_3;
 				break;
 
-			// Level 4 keeps the previous fill values unchanged.
+			// Level 4 is a full charge: band 3 filled to its top.
 			case 4:
+				targetSP = SP_MAXFILL_3;
+				displayedSP = ((preSP - SP_LEVEL_2) / (SP_LEVEL_3 - SP_LEVEL_2)) * (SP_MAXFILL_3 - SP_MINFILL_3) + SP_MINFILL_3;
 				break;
 			}
 			

@@ -34,6 +34,9 @@ namespace GameTests
             Assert.True(Fill("ScreenUI_Canvas/FeverIndicator/Gauge") > 0f);
             Assert.Equal("1", Field.Text("CoinIndicator"));
             Assert.Equal("5/6", Field.Text("EndlessWaveIndicator/Enemy"));
+            PlayerCtrl.Instance.AddSp(150f);
+            TestGame.Run("step 40");
+            Assert.Equal(0.5f, Fill("InFieldUI_Canvas/PlayerIndicator/SP_Quantity"), 3);
 
             TimeIndicator.Instance.SetCountDown(12f);
             TestGame.Run("step 60");
