@@ -285,8 +285,8 @@ public class EndlessResultUI : MonoBehaviour {
 
 		// Coin speed is scaled so the coin counter reaches its target at the same moment the wave
 		// counter does. For example, 40 waves at speed 20 take 2 seconds, so 600 coins count at
-		// 300 per second. If targetWaveNum is zero this divides by zero.
-		coinCountingSpd = tgtCoinNum / (targetWaveNum / countingSpd);
+		// 300 per second. Zero waves count as one, so the speed stays a number.
+		coinCountingSpd = tgtCoinNum / (Mathf.Max(targetWaveNum, 1) / countingSpd);
 		
 		newBestIcon.SetActive (Game.instance.isHighScore);
 		whiteCatImg.sprite = AtlasManager.dictSprites [cats [Game.instance.playerData.catId]];
