@@ -481,8 +481,8 @@ public class EndlessPopUpMenu : MonoBehaviour
 			Game.instance.onePlaySaveData.continueTime = Common.GetNowTimeSecondsSince1970();
 			Game.instance.onePlaySaveData.continueWave = StageManager.Instance.waveCnt;
 			// continueType records the path taken: 0 for an item revive, 1 for a ruby revive, 2
-			// for an item add-time, 4 for an ad revive and 5 for an ad add-time; the ruby add-time
-			// path writes 0.
+			// for an item add-time, 3 for a ruby add-time, 4 for an ad revive and 5 for an ad
+			// add-time.
 			Game.instance.onePlaySaveData.continueType = 0;
 			Game.instance.SaveOnePlayData();
 		}
@@ -549,7 +549,7 @@ public class EndlessPopUpMenu : MonoBehaviour
 		{
 			Game.instance.onePlaySaveData.continueTime = Common.GetNowTimeSecondsSince1970();
 			Game.instance.onePlaySaveData.continueWave = StageManager.Instance.waveCnt;
-			Game.instance.onePlaySaveData.continueType = 0;
+			Game.instance.onePlaySaveData.continueType = 3;
 			Game.instance.SaveOnePlayData();
 		}
 		this.animator.SetTrigger("Trigger_Down");
