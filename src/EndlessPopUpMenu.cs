@@ -190,7 +190,7 @@ public class EndlessPopUpMenu : MonoBehaviour
 				this.itemButton.onClick.RemoveAllListeners();
 				this.itemButton.onClick.AddListener(new UnityEngine.Events.UnityAction(this.UseRubyToAddTime));
 				this.currentHasIndicator.indicatorType = HeaderCoinIndicator.IndicatorType.Ruby;
-				this.currentHasIndicator.Set(Game.instance.getUserTimeReviveCount());
+				this.currentHasIndicator.Set(Game.instance.getUserRuby());
 				this.itemText.text = Game.instance.getUserTimeReviveCount().ToString();
 				this.itemTextDesc2.text = LocalizationManager.dictionary["use_ruby_to_add_time"];
 					this.itemMinusText.text = "-" + CoinShop.GetAddTimesRuby();
@@ -231,7 +231,7 @@ public class EndlessPopUpMenu : MonoBehaviour
 				this.itemButton.onClick.RemoveAllListeners();
 				this.itemButton.onClick.AddListener(new UnityEngine.Events.UnityAction(this.UseRubyToRevive));
 				this.currentHasIndicator.indicatorType = HeaderCoinIndicator.IndicatorType.Ruby;
-				this.currentHasIndicator.Set(Game.instance.getUserRevive());
+				this.currentHasIndicator.Set(Game.instance.getUserRuby());
 				this.itemText.text = Game.instance.getUserRevive().ToString();
 				this.itemTextDesc2.text = LocalizationManager.dictionary["use_item_to_revive"];
 					this.itemMinusText.text = "-" + CoinShop.GetReviveTimesRuby();
