@@ -76,11 +76,17 @@ public class TimeIndicator : MonoBehaviour
         if (pGameTime < 0)
         {
             // A negative time means no limit: 100000 s is used and the gauge, text and frame are
-            // hidden.
+            // hidden until a limited countdown shows them again.
             pGameTime = 100000f;
             gameTimeGauge.enabled = false;
             gameTimeText.enabled = false;
             gameTimeFrame.enabled = false;
+        }
+        else
+        {
+            gameTimeGauge.enabled = true;
+            gameTimeText.enabled = true;
+            gameTimeFrame.enabled = true;
         }
 
         WaveIndicator.Instance.HideRedWarning();
