@@ -94,7 +94,8 @@ public class SoulMotion : MonoBehaviour {
 		// Stops emission on both its own and the child particle systems, then waits 1 s so live
 		// particles can fade before removal.
 		particleSystem.enableEmission = false;
-		GetComponentInChildren<ParticleSystem>().enableEmission = false;
+		foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
+			p.enableEmission = false;
 
 
 		yield return new WaitForSeconds(1f);
