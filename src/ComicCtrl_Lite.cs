@@ -227,11 +227,10 @@ public class ComicCtrl_Lite : MonoBehaviour {
     }
 
     void StopAllVFXs() {
-        // Stops at the first effect that is not playing, so effects after it in the array are left
-        // untouched.
+        // Effects that are not playing are skipped; every playing one is stopped.
         foreach(Transform tr in comicVFX) {
             if(!tr.particleSystem.isPlaying) {
-                break;
+                continue;
             }
 
             foreach(ParticleSystem ps in tr.GetComponentsInChildren<ParticleSystem>()) {
