@@ -278,8 +278,8 @@ public class DamageLabelControl : MonoBehaviour {
 				criticalLabel.gameObject.SetActive(true);
 				damageLabel.text = pNumberInt.ToString();
 				triggerName = "Critical";
-				// Critical labels fade over 0.25 s instead of 0.1 s; the longer time stays on this
-				// pooled object for later reuse.
+				// Critical labels fade over 0.25 s instead of 0.1 s; OnSpawned sets 0.1 s back for
+				// the next use of this pooled object.
 				fadeTime = 0.25f;
 				break;
 			case DamageType.skill:
@@ -350,6 +350,7 @@ public class DamageLabelControl : MonoBehaviour {
 	protected virtual void OnSpawned(ObjectPool pool) {
 		// Pooled objects are reused, so a fade left on from the last use has to be cleared.
 		fadeOutFlag = false;
+		fadeTime = 0.1f;
 	}
 
 	void Update () {
