@@ -264,8 +264,8 @@ public class FeverIndicator : MonoBehaviour
     }
     private float tintTime = 1000f;
     /// <summary>
-    /// Color takes components in 0..1, so these values above 1 are clamped at use.
+    /// Color takes components in 0..1, so the 0..255 values are divided by 255.
     /// </summary>
-    public UnityEngine.Color tintColor = new Color(95, 151, 174);
+    public UnityEngine.Color tintColor = new Color(95 / 255f, 151 / 255f, 174 / 255f);
     private Color originalColor = Color.white;
 }
