@@ -113,16 +113,13 @@ public class FieldUIManager : MonoBehaviour {
 		if (StageManager.Instance.showingWaveIndicator)
 			return;
 
-		GameObject indicator = bossIndicatorPrefab.Spawn ();
-		if (barList.ContainsKey (enemy))
-			indicator.GetComponent <BossIndicator> ().follow = barList [enemy].transform;
-		else {
-			// AddIndicator gives the boss its bar and, through this method, its marker, so this one
-			// goes back.
-			indicator.Recycle ();
+		// Without a bar, AddIndicator gives the boss its bar and, through this method, its marker.
+		if (!barList.ContainsKey (enemy)) {
 			AddIndicator (enemy, true);
 			return;
 		}
+		GameObject indicator = bossIndicatorPrefab.Spawn ();
+		indicator.GetComponent <BossIndicator> ().follow = barList [enemy].transform;
 		indicator.transform.SetParent (fieldUpperCanvas);
 		indicator.transform.localRotation = Quaternion.identity;
 	}

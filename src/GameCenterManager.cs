@@ -351,13 +351,14 @@ public class GameCenterManager : MonoBehaviour {
     /// </summary>
     public static void ReportAchievement(string achievementID, float progress = 10, int newValue = 0) {
         //同时设置本地的进度和新进度
-        PlayerPrefs.SetString(GetLocalAchieveCacheKey(achievementID), System.Convert.ToInt64(progress).ToString());
+        string wholeProgress = System.Convert.ToInt64(progress).ToString();
+        PlayerPrefs.SetString(GetLocalAchieveCacheKey(achievementID), wholeProgress);
 
         long remoteProgress = System.Convert.ToInt64(PlayerPrefs.GetString(GetRemoteAchieveCacheKey(achievementID), "0"));
         if (progress < remoteProgress)
             return;
 
-        PlayerPrefs.SetString(GetRemoteAchieveCacheKey(achievementID), System.Convert.ToInt64(progress).ToString());
+        PlayerPrefs.SetString(GetRemoteAchieveCacheKey(achievementID), wholeProgress);
 
         Debug.Log("report achievementID: " + achievementID + " progress:" + progress);
     }

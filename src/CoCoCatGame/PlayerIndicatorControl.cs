@@ -179,14 +179,10 @@ namespace CoCoCatGame
 				displayedSP = ((preSP - SP_LEVEL_1) / (SP_LEVEL_2 - SP_LEVEL_1)) * (SP_MAXFILL_2 - SP_MINFILL_2) + SP_MINFILL_2;
 				break;
 
+			// Level 4 is a full charge (SP at its clamp, SP_LEVEL_3): band 3 filled to its top.
 			case 3:
-				targetSP = ((currentSP - SP_LEVEL_2) / (SP_LEVEL_3 - SP_LEVEL_2)) * (SP_MAXFILL_3 - SP_MINFILL_3) + SP_MINFILL_3;
-				displayedSP = ((preSP - SP_LEVEL_2) / (SP_LEVEL_3 - SP_LEVEL_2)) * (SP_MAXFILL_3 - SP_MINFILL_3) + SP_MINFILL_3;
-				break;
-
-			// Level 4 is a full charge: band 3 filled to its top.
 			case 4:
-				targetSP = SP_MAXFILL_3;
+				targetSP = ((currentSP - SP_LEVEL_2) / (SP_LEVEL_3 - SP_LEVEL_2)) * (SP_MAXFILL_3 - SP_MINFILL_3) + SP_MINFILL_3;
 				displayedSP = ((preSP - SP_LEVEL_2) / (SP_LEVEL_3 - SP_LEVEL_2)) * (SP_MAXFILL_3 - SP_MINFILL_3) + SP_MINFILL_3;
 				break;
 			}
